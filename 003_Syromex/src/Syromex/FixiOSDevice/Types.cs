@@ -1,0 +1,19 @@
+/*
+ * Declares the folder open state and the icon size, each with a zero default.
+ */
+using System.Diagnostics.CodeAnalysis;
+
+namespace Syromex.FixiOSDevice
+{
+    public enum FolderType
+    {
+        Open = 0,
+        Closed = 1
+    }
+
+    public enum IconSize
+    {
+        Large = 0,
+        Small = 1
+    }
+}

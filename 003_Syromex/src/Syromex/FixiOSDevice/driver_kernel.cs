@@ -1,0 +1,34 @@
+/*
+ * Declares the connect and disconnect actions for normal, mux, DFU, recovery and restore modes,
+ * the trust state of a connected device, and the two event handler shapes that report them.
+ */
+using ZALRELIN.Device.IOS.COM;
+
+namespace Syromex.FixiOSDevice
+{
+    public enum DeviceConnectAction
+    {
+        Connection = 0,
+        Disconnect = 1,
+        MuxConnection = 2,
+        MuxDisconnect = 3,
+        DFUConnection = 4,
+        DFUDisconnect = 5,
+        RecoveryConnection = 6,
+        RecoveryDisconnect = 7,
+        RestoreConnection = 8,
+        RestoreDisconnect = 9
+    }
+
+    public enum DeviceState
+    {
+        DS_None = 0,
+        DS_Password = 1,
+        DS_Trusted = 2,
+        DS_NoTrusted = 3
+    }
+
+    public delegate void DeviceConnectEventHandler(object sender, DeviceConnectEventArgs e);
+
+    public delegate void DeviceConnectStateEventHandler(DeviceState trusted);
+}
