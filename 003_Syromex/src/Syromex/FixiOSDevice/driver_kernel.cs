@@ -17,7 +17,14 @@ namespace Syromex.FixiOSDevice
         RecoveryConnection = 6,
         RecoveryDisconnect = 7,
         RestoreConnection = 8,
-        RestoreDisconnect = 9
+        RestoreDisconnect = 9,
+        // IOSDeviceManager 上报时用的名字，与上面的动作同值，页面按上面的名字判断
+        AddiTunesDFUDevice = DFUConnection,
+        RemoveiTunesDFUDevice = DFUDisconnect,
+        AddiTunesRestoreDevice = RecoveryConnection,
+        RemoveiTunesRestoreDevice = RecoveryDisconnect,
+        AdSystemRecoveryDevice = RestoreConnection,
+        RemoveSystemRecoveryDevice = RestoreDisconnect
     }
 
     public enum DeviceState
