@@ -296,6 +296,9 @@ namespace VideoCapture
 		{
 			// The video opens only once the form is shown, and the timer starts afterwards, so the
 			// first capture comes about 500 ms later.
+			// Mono 在 Load 里 Close 之后仍会触发 Shown（Windows 不会），那时没有预览控件。
+			if (previewHandlerHost == null)
+				return;
 			previewHandlerHost.Open(CurVideosInputPath);
 			this.tmCapture.Enabled = true;	
 			this.Refresh();
