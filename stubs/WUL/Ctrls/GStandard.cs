@@ -1,0 +1,153 @@
+// 替身：外部界面库 WUL.Ctrls 的普通控件。每个都是对应的 WinForms 控件（按钮会点、显示 Text），
+// 皮肤名只保存，不画。
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace WUL.Ctrls
+{
+    public class GButton : Button
+    {
+        public string BackgroundSkin { get; set; }
+        public string GlyphSkin { get; set; }
+
+        public bool VisibleCore
+        {
+            get { return Visible; }
+            set { Visible = value; }
+        }
+    }
+
+    public class GLabel : Label
+    {
+        private bool autoHeight;
+
+        public GLabel()
+        {
+            CanHitTest = true;
+        }
+
+        /// <summary>
+        /// 宽度不变，高度随文字（自动换行）变化
+        /// </summary>
+        public bool AutoHeight
+        {
+            get { return autoHeight; }
+            set
+            {
+                autoHeight = value;
+                FitHeight(this, autoHeight);
+            }
+        }
+
+        public string ToolTip { get; set; }
+        public bool CanHitTest { get; set; }
+
+        public bool VisibleCore
+        {
+            get { return Visible; }
+            set { Visible = value; }
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            FitHeight(this, autoHeight);
+        }
+
+        protected override void OnFontChanged(EventArgs e)
+        {
+            base.OnFontChanged(e);
+            FitHeight(this, autoHeight);
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            FitHeight(this, autoHeight);
+        }
+
+        internal static void FitHeight(Control control, bool autoHeight)
+        {
+            if (!autoHeight || control.AutoSize || control.Width <= 0)
+                return;
+            Size size = TextRenderer.MeasureText(control.Text, control.Font, new Size(control.Width, int.MaxValue), TextFormatFlags.WordBreak);
+            if (size.Height != control.Height)
+                control.Height = size.Height;
+        }
+    }
+
+    public class GLinkLabelLinkClickedEventArgs : EventArgs
+    {
+    }
+
+    public delegate void GLinkLabelLinkClickedEventHandler(object sender, GLinkLabelLinkClickedEventArgs e);
+
+    public class GLinkLabel : LinkLabel
+    {
+        private bool autoHeight;
+
+        public bool AutoHeight
+        {
+            get { return autoHeight; }
+            set
+            {
+                autoHeight = value;
+                GLabel.FitHeight(this, autoHeight);
+            }
+        }
+
+        public new event GLinkLabelLinkClickedEventHandler LinkClicked;
+
+        protected override void OnLinkClicked(LinkLabelLinkClickedEventArgs e)
+        {
+            base.OnLinkClicked(e);
+            if (LinkClicked != null)
+                LinkClicked(this, new GLinkLabelLinkClickedEventArgs());
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            GLabel.FitHeight(this, autoHeight);
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            GLabel.FitHeight(this, autoHeight);
+        }
+    }
+
+    public class GCheckBox : CheckBox
+    {
+    }
+
+    public class GEdit : TextBox
+    {
+        public string SkinName { get; set; }
+    }
+
+    public class GComboBox : ComboBox
+    {
+        public string PlaceHolderText { get; set; }
+        public bool ReadOnly { get; set; }
+        public Color ReadOnlyBackColor { get; set; }
+        public string ToolTip { get; set; }
+    }
+
+    public class GProgressBar : ProgressBar
+    {
+        public bool ShowPercent { get; set; }
+
+        public bool VisibleCore
+        {
+            get { return Visible; }
+            set { Visible = value; }
+        }
+    }
+
+    public class GToolTip : ToolTip
+    {
+    }
+}
