@@ -5,8 +5,9 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using Syromex.FixiOSDevice;
 
-namespace DrFone.iOSDeviceProcess {
+namespace ZALRELIN.Device.IOS.COM {
   /// <summary>
   /// Thin managed wrappers over the exports of WSiOSDevice.dll and CoreFoundation.dll. Native calls
   /// here return 0 on success unless a wrapper turns the code into a bool.
@@ -122,6 +123,34 @@ namespace DrFone.iOSDeviceProcess {
    
     [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRecoveryModeDeviceGetECID")]
     public static extern ulong AMRecoveryModeDeviceGetECID(IntPtr redev);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMDFUModeDeviceGetChipID")]
+    public static extern UInt32 AMDFUModeDeviceGetChipID(IntPtr redev);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMDFUModeDeviceGetBoardID")]
+    public static extern UInt32 AMDFUModeDeviceGetBoardID(IntPtr redev);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRecoveryModeDeviceGetChipID")]
+    public static extern UInt32 AMRecoveryModeDeviceGetChipID(IntPtr rdev);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRecoveryModeDeviceGetProductType")]
+    public static extern uint AMRecoveryModeDeviceGetProductType(IntPtr rdev);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRecoveryModeDeviceGetBoardID")]
+    public static extern UInt32 AMRecoveryModeDeviceGetBoardID(IntPtr rdev);
+
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRestorableDeviceRegisterForNotifications")]
+    public static extern int AMRestorableDeviceRegisterForNotifications(RestoreNotificationCallback callback, IntPtr user_info,
+        out IntPtr restore_notification_ptr);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRestorableDeviceUnregisterForNotifications")]
+    public static extern int AMRestorableDeviceUnregisterForNotifications(IntPtr restore_notification_ptr);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRestorableDeviceGetState")]
+    public static extern int AMRestorableDeviceGetState(IntPtr device);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRestorableDeviceGetProductID")]
+    public static extern int AMRestorableDeviceGetProductID(IntPtr device);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRestorableDeviceGetDFUModeDevice")]
+    public static extern IntPtr AMRestorableDeviceGetDFUModeDevice(IntPtr device);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRestorableDeviceGetRecoveryModeDevice")]
+    public static extern IntPtr AMRestorableDeviceGetRecoveryModeDevice(IntPtr device);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRestorableDeviceGetECID")]
+    public static extern long AMRestorableDeviceGetECID(IntPtr device);
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMRestorableDeviceGetProductType")]
+    public static extern uint AMRestorableDeviceGetProductType(IntPtr device);
     [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMDeviceNotificationUnsubscribe")]
     private static extern int AMDeviceNotificationUnsubscribe32(IntPtr am_device_notification_ptr);
     [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMDeviceRetain", ExactSpelling = true)]
@@ -280,6 +309,21 @@ namespace DrFone.iOSDeviceProcess {
     private const string itunes64RegPath = @"SOFTWARE\wow6432node\Microsoft\Windows\CurrentVersion\Uninstall";
     static bool dllLoadSuccess = false;
     static AppleMobileDeviceAPI() {
+    }
+    //把Mobile设备Dll的目录放到PATH前面，只做一次；找不到时返回false
+    public static bool TryInit() {
+      try {
+        if (!dllLoadSuccess) {
+          string dllPath = GetMobileDeviceDllPathInfo();
+          if (!string.IsNullOrEmpty(dllPath)) {
+            Environment.SetEnvironmentVariable("PATH", dllPath + Environment.GetEnvironmentVariable("PATH"));
+            dllLoadSuccess = true;
+          }
+        }
+      }
+      catch {
+      }
+      return dllLoadSuccess;
     }
     //checkiTunes Install status,ret: installed version 
     public static string checkiTunesInstall(string striTunesRegPath) {
