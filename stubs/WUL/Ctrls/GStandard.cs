@@ -3,11 +3,18 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
 
 namespace WUL.Ctrls
 {
+    /// <summary>
+    /// 按钮：皮肤的底图和颜色不画，画成系统的普通按钮，显示 Text
+    /// </summary>
     public class GButton : Button
     {
+        private bool hot;
+        private bool pressed;
+
         public string BackgroundSkin { get; set; }
         public string GlyphSkin { get; set; }
 
@@ -15,6 +22,42 @@ namespace WUL.Ctrls
         {
             get { return Visible; }
             set { Visible = value; }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            PushButtonState state = !Enabled ? PushButtonState.Disabled
+                : pressed ? PushButtonState.Pressed
+                : hot ? PushButtonState.Hot : PushButtonState.Normal;
+            ButtonRenderer.DrawButton(e.Graphics, ClientRectangle, Text, Font, Focused && ShowFocusCues, state);
+        }
+
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            hot = true;
+            Invalidate();
+            base.OnMouseEnter(e);
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            hot = false;
+            Invalidate();
+            base.OnMouseLeave(e);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            pressed = e.Button == MouseButtons.Left;
+            Invalidate();
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            pressed = false;
+            Invalidate();
+            base.OnMouseUp(e);
         }
     }
 
