@@ -77,6 +77,21 @@ namespace Syromex.FixiOSDevice
             }
         }
 
+        public static bool Is64Bit()
+        {
+            return Environment.Is64BitOperatingSystem;
+        }
+
+        /// <summary>
+        /// 64位进程用 Program Files 下的64位目录，而不是 (x86) 目录
+        /// </summary>
+        public static string Path64BitReplace(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !Environment.Is64BitProcess)
+                return path;
+            return path.Replace(" (x86)", "");
+        }
+
         public static bool LimitXP(string deviceType)
         {
             if (OSUtils.OSVersion > OSVERSION.XP)

@@ -58,6 +58,7 @@ namespace Syromex.FixiOSDevice
 		{
 			deviceNotificationCallback = DeviceNotificationCallback;
 			restoreNotificationCallback = DeviceRestoreNotificationCallback;
+			Connect += EnumUSBDeviceInfo.OnDeviceConnected;
 		}
 
 		protected virtual void Dispose(bool disposing)
@@ -243,7 +244,7 @@ namespace Syromex.FixiOSDevice
 				{
 					IntPtr tmpDFUDev = AppleMobileDeviceAPI.AMRestorableDeviceGetDFUModeDevice(device);
 					action = ((type == 0) ? DeviceConnectAction.AddiTunesDFUDevice : DeviceConnectAction.RemoveiTunesDFUDevice);
-					deviceInfo.ECID = AppleMobileDeviceAPI.AMDFUModeDeviceGetECID(tmpDFUDev);
+					deviceInfo.ECID = (long)AppleMobileDeviceAPI.AMDFUModeDeviceGetECID(tmpDFUDev);
 					deviceInfo.ChipID = AppleMobileDeviceAPI.AMDFUModeDeviceGetChipID(tmpDFUDev);
 					deviceInfo.ProductID = AppleMobileDeviceAPI.AMDFUModeDeviceGetProductType(tmpDFUDev);
 					deviceInfo.BoardID = AppleMobileDeviceAPI.AMDFUModeDeviceGetBoardID(tmpDFUDev);
@@ -267,7 +268,7 @@ namespace Syromex.FixiOSDevice
 					deviceInfo.HasRecovery = true;
 					IntPtr tmpRecDev = AppleMobileDeviceAPI.AMRestorableDeviceGetRecoveryModeDevice(device);
 					action = ((type == 0) ? DeviceConnectAction.AddiTunesRestoreDevice : DeviceConnectAction.RemoveiTunesRestoreDevice);
-					deviceInfo.ECID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetECID(tmpRecDev);
+					deviceInfo.ECID = (long)AppleMobileDeviceAPI.AMRecoveryModeDeviceGetECID(tmpRecDev);
 					deviceInfo.ChipID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetChipID(tmpRecDev);
 					deviceInfo.ProductID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetProductType(tmpRecDev);
 					deviceInfo.BoardID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetBoardID(tmpRecDev);

@@ -271,7 +271,7 @@ namespace Syromex.FixiOSDevice
 
         private void lblQuery_LinkClicked(object sender, GLinkLabelLinkClickedEventArgs e)
         {
-            Utils.OpenUrl(Global.CoverageURL,false);
+            CustomizeClient.OpenUrl(Global.CoverageURL,false);
         }
 
         private void lblSerial_Click(object sender, EventArgs e)

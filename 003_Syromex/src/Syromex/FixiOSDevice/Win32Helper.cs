@@ -105,7 +105,7 @@ namespace Syromex.FixiOSDevice
             const uint SHGFI_LINKOVERLAY = 0x000008000; //添加快捷方式覆盖图标 
 
             uint flags = SHGFI_ICON | SHGFI_USEFILEATTRIBUTES;
-            if (FolderType.Close == folderType)
+            if (FolderType.Closed == folderType)
             {
                 flags += 2;
             }

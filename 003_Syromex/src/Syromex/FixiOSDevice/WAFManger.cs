@@ -1,0 +1,40 @@
+/*
+ * The licence steps of the program over the licence service (WAF): the check that the repair and
+ * the Buy button rest on, the trial form with its Buy / Register / Continue choices, and the member
+ * sign-in form.
+ */
+using System;
+using System.Windows.Forms;
+using Syromex.AppFramework.Foundation;
+
+namespace Syromex.FixiOSDevice
+{
+    public static class WAFManger
+    {
+        public static bool CheckWAFAuath()
+        {
+            return WAF.IsAuthorized;
+        }
+
+        public static void ShowWAFAuathForm()
+        {
+            using (WAFTrailForm form = new WAFTrailForm())
+            {
+                form.ShowDialog(Global.MainForm);
+                if (form.TrailFormDialogResult == TrailFormDialog.Buy)
+                {
+                    CustomizeClient.OpenUrl(CustomizeClient.OrderPage, true);
+                }
+                else if (form.TrailFormDialogResult == TrailFormDialog.Register)
+                {
+                    ShowWAFMemberForm();
+                }
+            }
+        }
+
+        public static void ShowWAFMemberForm()
+        {
+            WAF.ShowLogonForm(Global.MainForm);
+        }
+    }
+}
