@@ -21,9 +21,9 @@ namespace WUL.Ctrls
             CanHitTest = true;
         }
 
-        public Control.ControlCollection GControls
+        public GControlCollection GControls
         {
-            get { return Controls; }
+            get { return new GControlCollection(this); }
         }
 
         public AutoScaleMode AutoScaleMode { get; set; }
@@ -69,6 +69,25 @@ namespace WUL.Ctrls
 
         void ISupportInitialize.EndInit()
         {
+        }
+    }
+
+    /// <summary>
+    /// GControls：子控件按加入的先后叠放，后加入的画在上面（与 WinForms 的 Controls 相反）
+    /// </summary>
+    public class GControlCollection
+    {
+        private readonly Control owner;
+
+        internal GControlCollection(Control owner)
+        {
+            this.owner = owner;
+        }
+
+        public void Add(Control control)
+        {
+            owner.Controls.Add(control);
+            control.BringToFront();
         }
     }
 
@@ -126,9 +145,9 @@ namespace WUL.Ctrls
     /// </summary>
     public class GHostForm : Form
     {
-        public Control.ControlCollection GControls
+        public GControlCollection GControls
         {
-            get { return Controls; }
+            get { return new GControlCollection(this); }
         }
 
         public bool FullSkin { get; set; }
@@ -203,9 +222,9 @@ namespace WUL.Ctrls
     /// </summary>
     public class GWizardControl : GPageControl
     {
-        public Control.ControlCollection Pages
+        public GControlCollection Pages
         {
-            get { return Controls; }
+            get { return GControls; }
         }
 
         public new GWizardPage ActivePage
