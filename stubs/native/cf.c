@@ -105,6 +105,10 @@ const void *CFPropertyListCreateWithData(const void *allocator, const void *data
   uint64_t len = 0;
   const char *bytes = plist_get_data_ptr(cf_node(data), &len);
   plist_t root = NULL;
+  if (len >= 3 && !memcmp(bytes, "\xEF\xBB\xBF", 3)) {  /* UTF-8 byte order mark before XML */
+    bytes += 3;
+    len -= 3;
+  }
   if (!bytes || len == 0) return NULL;
   plist_from_memory(bytes, (uint32_t)len, &root);
   if (root && format)

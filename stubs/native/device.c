@@ -7,11 +7,11 @@
  *    AMDeviceNotificationSubscribe callback, the other modes to the restorable-device callback;
  *    each subscription reports on its own thread, shortly after it starts, and Disconnect = s
  *    reports the removal s seconds after the start.
- *  - The mode getters answer ECID, ChipID, BoardID, ProductID (USB id) and ProductCode (the numeric
- *    product type that restore modes report, conf.xml's ProductCode) from the file.
+ *  - The mode getters answer ECID, ChipID, BoardID and ProductID (USB id) from the file; the numeric
+ *    product type that the restore modes report is ChipID << 8 | BoardID (conf.xml's ProductCode).
  *  - AMDeviceCopyValue answers every key of the file as a CFString (UniqueChipID: the ECID as a
  *    number; no key: all of them as a dictionary); AMDeviceSetValue stores values over them.
- *  - A started service is one end of a socketpair; a thread at the other end reads the framed
+ *  - Services start (com.apple.afc2 only with Jailbroken=true); a service is one end of a socketpair; a thread at the other end reads the framed
  *    property lists (4-byte big-endian length, then the plist) and answers them:
  *    a DLMessagePing comes back as it was sent, DLMessageDisconnect closes.
  *  - The AFC calls work on the folder that Folder names.
@@ -81,6 +81,11 @@ static uint64_t number(const char *key)
   n = strtoull(text(key), NULL, 0);
   pthread_mutex_unlock(&lock);
   return n;
+}
+
+static uint32_t product_type(void)
+{
+  return (uint32_t)(number("ChipID") << 8 | number("BoardID"));
 }
 
 static int mode(void)
@@ -190,16 +195,16 @@ int AMRestorableDeviceGetProductID(void *dev)
 void *AMRestorableDeviceGetDFUModeDevice(void *dev) { return mode() == MODE_DFU ? &dfu_device : NULL; }
 void *AMRestorableDeviceGetRecoveryModeDevice(void *dev) { return mode() == MODE_RECOVERY ? &recovery_device : NULL; }
 int64_t AMRestorableDeviceGetECID(void *dev) { return (int64_t)number("ECID"); }
-uint32_t AMRestorableDeviceGetProductType(void *dev) { return (uint32_t)number("ProductCode"); }
+uint32_t AMRestorableDeviceGetProductType(void *dev) { return product_type(); }
 uint64_t AMDFUModeDeviceGetECID(void *dev) { return number("ECID"); }
 uint32_t AMDFUModeDeviceGetChipID(void *dev) { return (uint32_t)number("ChipID"); }
 uint32_t AMDFUModeDeviceGetBoardID(void *dev) { return (uint32_t)number("BoardID"); }
-uint32_t AMDFUModeDeviceGetProductType(void *dev) { return (uint32_t)number("ProductCode"); }
+uint32_t AMDFUModeDeviceGetProductType(void *dev) { return product_type(); }
 uint16_t AMDFUModeDeviceGetProductID(void *dev) { return (uint16_t)AMRestorableDeviceGetProductID(dev); }
 uint64_t AMRecoveryModeDeviceGetECID(void *dev) { return number("ECID"); }
 uint32_t AMRecoveryModeDeviceGetChipID(void *dev) { return (uint32_t)number("ChipID"); }
 uint32_t AMRecoveryModeDeviceGetBoardID(void *dev) { return (uint32_t)number("BoardID"); }
-uint32_t AMRecoveryModeDeviceGetProductType(void *dev) { return (uint32_t)number("ProductCode"); }
+uint32_t AMRecoveryModeDeviceGetProductType(void *dev) { return product_type(); }
 
 /* ---- the normal-mode device ---- */
 
@@ -322,11 +327,22 @@ static int start_service(void)
   return sv[0];
 }
 
+/* afc2 is offered by jailbroken phones only */
+static int offers(const void *name)
+{
+  int ok;
+  if (strcmp(((const cfobj *)name)->text, "com.apple.afc2")) return 1;
+  pthread_mutex_lock(&lock);
+  ok = !strcmp(text("Jailbroken"), "true");
+  pthread_mutex_unlock(&lock);
+  return ok;
+}
+
 typedef struct { int socket; } service_connection;
 
 int64_t AMDeviceSecureStartService(void *dev, const void *name, void *unknown, service_connection **conn)
 {
-  int fd = dev && name ? start_service() : -1;
+  int fd = dev && name && offers(name) ? start_service() : -1;
   if (fd < 0) return 1;
   *conn = malloc(sizeof **conn);
   (*conn)->socket = fd;
@@ -340,7 +356,7 @@ void *AMDServiceConnectionGetSocket(service_connection *conn)
 
 int AMDeviceStartService(void *dev, const void *name, void **handle, void *unknown)
 {
-  int fd = dev && name ? start_service() : -1;
+  int fd = dev && name && offers(name) ? start_service() : -1;
   if (fd < 0) return 1;
   *handle = (void *)(intptr_t)fd;
   return 0;
