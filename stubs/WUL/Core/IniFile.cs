@@ -60,7 +60,7 @@ namespace WUL.Core
                     int eq = line.IndexOf('=');
                     if (eq > 0 && Same(line.Substring(0, eq).Trim(), key))
                     {
-                        lines[i] = key + "=" + value;
+                        lines[i] = lines[i].Substring(0, lines[i].IndexOf('=') + 1) + value;
                         File.WriteAllLines(path, lines.ToArray(), Encoding.UTF8);
                         return;
                     }

@@ -64,6 +64,7 @@ namespace WUL.Ctrls
     public class GLabel : Label
     {
         private bool autoHeight;
+        private string toolTip;
 
         public GLabel()
         {
@@ -83,7 +84,21 @@ namespace WUL.Ctrls
             }
         }
 
-        public string ToolTip { get; set; }
+        /// <summary>
+        /// 鼠标停留时显示的提示
+        /// </summary>
+        public string ToolTip
+        {
+            get { return toolTip; }
+            set
+            {
+                toolTip = value;
+                Tips.SetToolTip(this, value);
+            }
+        }
+
+        internal static readonly ToolTip Tips = new ToolTip();
+
         public bool CanHitTest { get; set; }
 
         public bool VisibleCore
@@ -171,12 +186,42 @@ namespace WUL.Ctrls
         public string SkinName { get; set; }
     }
 
+    /// <summary>
+    /// 下拉框：没有选中项时用灰字显示 PlaceHolderText
+    /// </summary>
     public class GComboBox : ComboBox
     {
+        private string toolTip;
+
+        public GComboBox()
+        {
+            DrawMode = DrawMode.OwnerDrawFixed;
+        }
+
         public string PlaceHolderText { get; set; }
         public bool ReadOnly { get; set; }
         public Color ReadOnlyBackColor { get; set; }
-        public string ToolTip { get; set; }
+
+        public string ToolTip
+        {
+            get { return toolTip; }
+            set
+            {
+                toolTip = value;
+                GLabel.Tips.SetToolTip(this, value);
+            }
+        }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            e.DrawBackground();
+            bool placeHolder = e.Index < 0 || e.Index >= Items.Count;
+            string text = placeHolder ? PlaceHolderText : GetItemText(Items[e.Index]);
+            TextRenderer.DrawText(e.Graphics, text, Font, e.Bounds, placeHolder ? SystemColors.GrayText : e.ForeColor,
+                TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+            e.DrawFocusRectangle();
+            base.OnDrawItem(e);
+        }
     }
 
     public class GProgressBar : ProgressBar
