@@ -164,23 +164,27 @@ public class MainProgramTests
 	[Fact]
 	public void ITunesVersionComesFromTheUninstallKey()
 	{
-		string keyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\iTunes-test-" + Process.GetCurrentProcess().Id;
+		const string keyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\iTunes";
 		using (RegistryKey key = Registry.LocalMachine.CreateSubKey(keyPath))
 		{
-			key.SetValue("DisplayName", "iTunes");
-			key.SetValue("DisplayVersion", "12.9.5.7");
-		}
-		try
-		{
-			Assert.Equal("12.9.5.7", CheckEnvironment.GetiTunesVersion());
-			Assert.True(CheckEnvironment.CheckiTunesVersion());
-			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath, true))
+			object oldName = key.GetValue("DisplayName");
+			object oldVersion = key.GetValue("DisplayVersion");
+			try
+			{
+				key.SetValue("DisplayName", "iTunes");
+				key.SetValue("DisplayVersion", "12.9.5.7");
+				Assert.Equal("12.9.5.7", CheckEnvironment.GetiTunesVersion());
+				Assert.True(CheckEnvironment.CheckiTunesVersion());
 				key.SetValue("DisplayVersion", "11.4");
-			Assert.False(CheckEnvironment.CheckiTunesVersion());
-		}
-		finally
-		{
-			Registry.LocalMachine.DeleteSubKeyTree(keyPath);
+				Assert.False(CheckEnvironment.CheckiTunesVersion());
+			}
+			finally
+			{
+				if (oldName == null)
+					Registry.LocalMachine.DeleteSubKeyTree(keyPath);
+				else
+					key.SetValue("DisplayVersion", oldVersion);
+			}
 		}
 	}
 
