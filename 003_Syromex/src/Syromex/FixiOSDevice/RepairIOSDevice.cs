@@ -256,10 +256,14 @@ namespace Syromex.FixiOSDevice
             Process[] allProcesses = Process.GetProcesses();
             foreach (Process process in allProcesses)
             {
-                if (process.ProcessName.ToLower() == "updateipsw")
+                try
                 {
-                    return true;
+                    if (process.ProcessName.ToLower() == "updateipsw")
+                    {
+                        return true;
+                    }
                 }
+                catch (InvalidOperationException) { }   //Mono 下进程在枚举后退出时读名字会抛异常
             }
             return false;
         }
