@@ -1,0 +1,182 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Syromex.FixiOSDevice;
+using Xunit;
+
+// 固件流程：选择页的 Download -> 下载页 -> 校验页 -> 准备页，固件包测试时由 FirmwareServer.exe --make 做出、由它在本机提供；
+// 准备页的“开始”先过授权检查，未付费时弹出试用窗、不开始修复。像 Program 那样开 MainForm，像页面那样经 FixiOSDeviceServiceProvider 导航。
+[Collection("SimulatedDevice")]
+public class FlowTests : IDisposable
+{
+	private readonly string folder = Path.Combine(Path.GetTempPath(), "flow-fw-" + Guid.NewGuid().ToString("N"));
+	private readonly MainForm form;
+	private Process server;
+
+	public FlowTests()
+	{
+		form = new MainForm();
+		form.Show();
+	}
+
+	public void Dispose()
+	{
+		form.Dispose();
+		if (server != null)
+			server.Kill();
+		Directory.Delete(folder, true);
+	}
+
+	private static T Nav<T>()
+	{
+		return (T)FixiOSDeviceServiceProvider.Instance.GetService(typeof(T));
+	}
+
+	private static Process FirmwareServer(string args)
+	{
+		string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FirmwareServer.exe");
+		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" " + args);
+		start.UseShellExecute = false;
+		start.RedirectStandardOutput = true;
+		return Process.Start(start);
+	}
+
+	// 做好固件包（wrongVersion 时把另一版本的包放在目录要的文件名下），起服务器，目录的固件地址指到它
+	private void Serve(string wrongVersion)
+	{
+		using (Process make = FirmwareServer("--make " + folder + " iPhone9,1 " + (wrongVersion ?? "12.1.4")))
+			make.WaitForExit();
+		if (wrongVersion != null)
+			File.Move(Path.Combine(folder, "iPhone9,1_" + wrongVersion + "_Restore.ipsw"), Path.Combine(folder, "iPhone9,1_12.1.4_Restore.ipsw"));
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		server = FirmwareServer(folder + " " + port);
+		server.StandardOutput.ReadLine();
+		Environment.SetEnvironmentVariable(Configs.FirmwareUrlVariable, "http://127.0.0.1:" + port + "/");
+		// 目录每个进程只读一次：让下一次读取用上这个地址
+		typeof(Configs).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	private static Control Shown(Control parent, Type type)
+	{
+		foreach (Control c in parent.Controls)
+		{
+			if (!c.Visible)
+				continue;
+			if (c.GetType() == type)
+				return c;
+			Control found = Shown(c, type);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	// 处理消息直到 done 成立
+	private static void Wait(Func<bool> done, int seconds = 60)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!done())
+		{
+			Assert.True(DateTime.Now < end, "timed out");
+			Application.DoEvents();
+			Thread.Sleep(20);
+		}
+	}
+
+	private T WaitForPage<T>() where T : Control
+	{
+		Wait(() => Shown(form, typeof(T)) != null);
+		return (T)Shown(form, typeof(T));
+	}
+
+	private static Control Child(Control parent, string name)
+	{
+		return parent.Controls.Find(name, true)[0];
+	}
+
+	// 开始页的 Start 之后，恢复模式的 iPhone 7 到了选择页，按 Download
+	private void DownloadFromSelectPage()
+	{
+		UnNormalDeviceInfo device = new UnNormalDeviceInfo();
+		device.ECID = DateTime.Now.Ticks;
+		device.DeviceType = "iPhone9,1";
+		device.DeviceName = "Test Phone";
+		Nav<IMainPageNavigate>().ShowDevicePage(null);
+		Nav<IDevicePageNavigate>().ShowSelectPage(device);
+		Button download = (Button)Child(WaitForPage<SelectPage>(), "BtnDown");
+		Assert.True(download.Enabled);
+		download.PerformClick();
+		Assert.NotNull(Shown(form, typeof(DownloadPage)));
+	}
+
+	[Fact]
+	public void DownloadedFirmwareThatMatchesItsShaLeadsToReadyPage()
+	{
+		Serve(null);
+		DownloadFromSelectPage();
+
+		ReadyPage ready = WaitForPage<ReadyPage>();
+		Assert.Equal("Test Phone", Child(ready, "lblNameValue").Text);
+		Assert.Equal("12.1.4", Child(ready, "lblSerialValue").Text);
+	}
+
+	[Fact]
+	public void DownloadedFirmwareWithAnotherShaShowsTheErrorAndGoesBack()
+	{
+		Serve("12.0");
+		DownloadFromSelectPage();
+
+		VerifyingPage verifying = WaitForPage<VerifyingPage>();
+		Wait(() => Child(verifying, "lblCheckOutError").Visible);
+		Assert.Null(Shown(form, typeof(ReadyPage)));
+		((Button)Child(verifying, "btnBack")).PerformClick();
+		SelectPage select = WaitForPage<SelectPage>();
+		Assert.Equal("12.1.4", Child(select, "cmbVersion").Text);
+	}
+
+	[Fact]
+	public void UnpaidStartShowsTheTrialFormAndStartsNoRepair()
+	{
+		RepairDeviceInfo info = new RepairDeviceInfo();
+		info.DeviceName = "Test Phone";
+		info.ProductType = "iPhone9,1";
+		info.IOSVersion = "12.1.4";
+		Directory.CreateDirectory(folder);
+		// 校验页这样进准备页
+		Nav<IMainPageNavigate>().ShowDevicePage(null);
+		Nav<IDevicePageNavigate>().ShowReadyPage(info);
+		ReadyPage ready = WaitForPage<ReadyPage>();
+
+		bool trialShown = false;
+		using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer())
+		{
+			closer.Interval = 200;
+			closer.Tick += delegate
+			{
+				foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+				{
+					if (open is WAFTrailForm)
+					{
+						trialShown = true;
+						((Button)Child(open, "btnContinue")).PerformClick();
+					}
+				}
+			};
+			closer.Start();
+			((Button)Child(ready, "btnReg")).PerformClick();
+		}
+
+		Assert.True(trialShown);
+		Assert.NotNull(Shown(form, typeof(ReadyPage)));
+		Assert.Null(Shown(form, typeof(RepairingPage)));
+	}
+}
