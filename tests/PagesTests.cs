@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Zip;
+using Microsoft.Win32;
+using Syromex.FixiOSDevice;
+using WUL.Localization;
+using Xunit;
+
+// 测试进程像主程序一样从它的文件夹启动：Global.AppPath（Application.ExecutablePath）指向测试输出里的 FixiOSDevice.exe，
+// 那里有 conf.xml、恢复工具和本机代替品。在用到模拟手机的测试之前设好，免得 Configs.Instance 先从 testhost 的文件夹读了目录。
+public class ProgramFolder
+{
+	[DllImport("__Internal")]
+	private static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+	public ProgramFolder()
+	{
+		mono_runtime_set_main_args(1, new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FixiOSDevice.exe") });
+	}
+}
+
+[CollectionDefinition("SimulatedDevice")]
+public class SimulatedDeviceCollection : ICollectionFixture<ProgramFolder>
+{
+}
+
+// 主窗口里的页面：设备通知各自落到接收它的页面，DFU 指南，修复页跑完进完成页。
+// 像 Program 那样开 MainForm、监听设备，像页面那样经 FixiOSDeviceServiceProvider 导航；设备是 SIM_DEVICE 的模拟手机。
+[Collection("SimulatedDevice")]
+public class PagesTests : IDisposable
+{
+	private const string Phone = "ProductType=iPhone9,1\nECID=0x1A2B3C4D5E6F\nChipID=0x8010\nBoardID=0x08\n" +
+		"SerialNumber=F2LTEST0001\nProductVersion=12.1.4\nUniqueDeviceID=0123456789abcdef\nDeviceName=Test Phone\n";
+
+	private static readonly string deviceFile = Path.Combine(Path.GetTempPath(), "pages-device-" + Guid.NewGuid().ToString("N") + ".txt");
+
+	private MainForm form;
+
+	public PagesTests()
+	{
+		Environment.SetEnvironmentVariable("SIM_DEVICE", deviceFile);
+		// Windows 总有这个键；恢复模式的通知要读它
+		Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\DeviceClasses").Close();
+		Global.RepairTimes = 0;
+		form = new MainForm();
+		form.Show();
+	}
+
+	public void Dispose()
+	{
+		IOSDeviceManager.Instance.StopListen();
+		form.Dispose();
+		// 已经进了回调的通知（普通通知先等 1.2 秒）在下一个测试之前报完
+		Thread.Sleep(1500);
+	}
+
+	private static T Nav<T>()
+	{
+		return (T)FixiOSDeviceServiceProvider.Instance.GetService(typeof(T));
+	}
+
+	// 模拟手机换成 description，重新监听（模拟手机在订阅时报告）
+	private static void Plug(string description)
+	{
+		IOSDeviceManager.Instance.StopListen();
+		File.WriteAllText(deviceFile, description);
+		IOSDeviceManager.Instance.StartiTunesListen();
+	}
+
+	// 处理消息直到这个类型的页显示出来
+	private Control WaitForPage(Type type, int seconds = 20)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (DateTime.Now < end)
+		{
+			Application.DoEvents();
+			Control page = Shown(form, type);
+			if (page != null)
+				return page;
+			Thread.Sleep(20);
+		}
+		throw new TimeoutException(type.Name + " not shown");
+	}
+
+	private T WaitForPage<T>(int seconds = 20) where T : Control
+	{
+		return (T)WaitForPage(typeof(T), seconds);
+	}
+
+	private static Control Shown(Control parent, Type type)
+	{
+		foreach (Control c in parent.Controls)
+		{
+			if (!c.Visible)
+				continue;
+			if (c.GetType() == type)
+				return c;
+			Control found = Shown(c, type);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	private static Control WithText(Control parent, string text)
+	{
+		foreach (Control c in parent.Controls)
+		{
+			if (c.Text == text)
+				return c;
+			Control found = WithText(c, text);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	[Fact]
+	public void NormalDeviceIsReadShownAndLeftOnDisconnect()
+	{
+		Nav<IMainPageNavigate>().ShowDevicePage(null);
+		WaitForPage<UnkownDevicePage>();
+		Plug("Mode=normal\nDisconnect=6\n" + Phone);
+
+		NormalInfoPage page = WaitForPage<NormalInfoPage>();
+		Assert.NotNull(WithText(page, "Test Phone"));
+		Assert.NotNull(WithText(page, "F2LTEST0001"));
+		WaitForPage<UnkownDevicePage>();
+	}
+
+	[Theory]
+	[InlineData("recovery", typeof(RecoverInfoPage))]
+	[InlineData("dfu", typeof(DfuInfoPage))]
+	[InlineData("restore", typeof(RestoreInfoPage))]
+	public void DeviceConnectedBeforeStartLandsOnItsModePage(string mode, Type pageType)
+	{
+		bool connected = false;
+		DeviceConnectEventHandler seen = (sender, e) => connected = true;
+		IOSDeviceManager.Instance.Connect += seen;
+		Plug("Mode=" + mode + "\n" + Phone);
+		for (int i = 0; i < 100 && !connected; i++)
+			Thread.Sleep(100);
+		IOSDeviceManager.Instance.Connect -= seen;
+		Assert.True(connected);
+
+		// 开始页的 Start
+		Nav<IMainPageNavigate>().ShowDevicePage(null);
+		Control page = WaitForPage(pageType);
+		// 目录里 ChipID 0x8010 / BoardID 0x08 的机型
+		Assert.NotNull(WithText(page, "iPhone 7"));
+	}
+
+	[Fact]
+	public void DfuGuideLeadsTheRecoveryDeviceIntoDfuMode()
+	{
+		Nav<IMainPageNavigate>().ShowDevicePage(null);
+		Plug("Mode=recovery\nDisconnect=4\n" + Phone);
+		RecoverInfoPage info = WaitForPage<RecoverInfoPage>();
+		((Button)WithText(info, ML.GetText("INF_Repair_Next"))).PerformClick();
+		WaitForPage<DfuModePage>();
+
+		// 设备离开恢复模式，以 DFU 模式回来
+		Thread.Sleep(6000);
+		Application.DoEvents();
+		Assert.NotNull(Shown(form, typeof(DfuModePage)));
+		Plug("Mode=dfu\n" + Phone);
+		DfuInfoPage dfu = WaitForPage<DfuInfoPage>();
+		Assert.NotNull(WithText(dfu, "00001A2B3C4D5E6F"));
+	}
+
+	private static string Firmware(string productType, string version)
+	{
+		string zip = Path.Combine(Path.GetTempPath(), "pages-fw-" + Guid.NewGuid().ToString("N") + ".ipsw");
+		using (ZipOutputStream archive = new ZipOutputStream(File.Create(zip)))
+		using (StreamWriter writer = new StreamWriter(archive))
+		{
+			archive.PutNextEntry(new ZipEntry("Restore.plist"));
+			writer.Write("<?xml version=\"1.0\"?><plist version=\"1.0\"><dict><key>ProductVersion</key><string>" + version +
+				"</string><key>SupportedProductTypes</key><array><string>" + productType + "</string></array></dict></plist>");
+		}
+		return zip;
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void RepairRunEndsOnFinishPageWithItsResult(bool keepData)
+	{
+		File.WriteAllText(deviceFile, "Mode=recovery\n" + Phone.Replace("12.1.4", "10.3"));
+		RepairDeviceInfo info = new RepairDeviceInfo();
+		info.FirewarePath = Firmware("iPhone9,1", "12.1.4");
+		info.KeepData = keepData;
+		info.ECID = 0x1A2B3C4D5E6F;
+		info.ProductType = "iPhone9,1";
+
+		// ReadyPage 在授权检查之后这样进修复页
+		Nav<IMainPageNavigate>().ShowRepairPage(null);
+		Nav<IRepairPageNavigate>().ShowRepairPage(info);
+		Assert.NotNull(Shown(form, typeof(RepairingPage)));
+		FinishPage finish = WaitForPage<FinishPage>(120);
+
+		Assert.Null(WithText(finish, ML.GetText("INF_Repair_Fail")));
+		Assert.Contains("ProductVersion=12.1.4", File.ReadAllText(deviceFile));
+		File.Delete(info.FirewarePath);
+	}
+
+	[Fact]
+	public void FirmwareOfAnotherModelEndsOnFinishPageAsFailure()
+	{
+		File.WriteAllText(deviceFile, "Mode=recovery\n" + Phone);
+		RepairDeviceInfo info = new RepairDeviceInfo();
+		info.FirewarePath = Firmware("iPad5,3", "12.1.4");
+		info.ProductType = "iPhone9,1";
+
+		Nav<IMainPageNavigate>().ShowRepairPage(null);
+		Nav<IRepairPageNavigate>().ShowRepairPage(info);
+		Assert.NotNull(Shown(form, typeof(RepairingPage)));
+		FinishPage finish = WaitForPage<FinishPage>(60);
+
+		Assert.NotNull(WithText(finish, ML.GetText("INF_Repair_Fail")));
+		Assert.Contains("Mode=recovery", File.ReadAllText(deviceFile));
+		File.Delete(info.FirewarePath);
+	}
+}
