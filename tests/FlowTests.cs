@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -17,19 +18,37 @@ public class FlowTests : IDisposable
 {
 	private readonly string folder = Path.Combine(Path.GetTempPath(), "flow-fw-" + Guid.NewGuid().ToString("N"));
 	private readonly MainForm form;
+	private readonly System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
+	// 弹出的模态窗会挡住测试：试用窗按 Continue，别的关掉
+	private readonly List<Type> dialogs = new List<Type>();
 	private Process server;
 
 	public FlowTests()
 	{
 		form = new MainForm();
 		form.Show();
+		closer.Interval = 200;
+		closer.Tick += delegate
+		{
+			foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+			{
+				dialogs.Add(open.GetType());
+				if (open is WAFTrailForm)
+					((Button)Child(open, "btnContinue")).PerformClick();
+				else
+					open.Close();
+			}
+		};
+		closer.Start();
 	}
 
 	public void Dispose()
 	{
+		closer.Dispose();
 		form.Dispose();
-		if (server != null)
-			server.Kill();
+		if (server == null)
+			return;
+		server.Kill();
 		Directory.Delete(folder, true);
 	}
 
@@ -127,6 +146,7 @@ public class FlowTests : IDisposable
 		ReadyPage ready = WaitForPage<ReadyPage>();
 		Assert.Equal("Test Phone", Child(ready, "lblNameValue").Text);
 		Assert.Equal("12.1.4", Child(ready, "lblSerialValue").Text);
+		Assert.Empty(dialogs);
 	}
 
 	[Fact]
@@ -141,6 +161,7 @@ public class FlowTests : IDisposable
 		((Button)Child(verifying, "btnBack")).PerformClick();
 		SelectPage select = WaitForPage<SelectPage>();
 		Assert.Equal("12.1.4", Child(select, "cmbVersion").Text);
+		Assert.Empty(dialogs);
 	}
 
 	[Fact]
@@ -150,32 +171,14 @@ public class FlowTests : IDisposable
 		info.DeviceName = "Test Phone";
 		info.ProductType = "iPhone9,1";
 		info.IOSVersion = "12.1.4";
-		Directory.CreateDirectory(folder);
 		// 校验页这样进准备页
 		Nav<IMainPageNavigate>().ShowDevicePage(null);
 		Nav<IDevicePageNavigate>().ShowReadyPage(info);
 		ReadyPage ready = WaitForPage<ReadyPage>();
 
-		bool trialShown = false;
-		using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer())
-		{
-			closer.Interval = 200;
-			closer.Tick += delegate
-			{
-				foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
-				{
-					if (open is WAFTrailForm)
-					{
-						trialShown = true;
-						((Button)Child(open, "btnContinue")).PerformClick();
-					}
-				}
-			};
-			closer.Start();
-			((Button)Child(ready, "btnReg")).PerformClick();
-		}
+		((Button)Child(ready, "btnReg")).PerformClick();
 
-		Assert.True(trialShown);
+		Assert.Equal(new[] { typeof(WAFTrailForm) }, dialogs);
 		Assert.NotNull(Shown(form, typeof(ReadyPage)));
 		Assert.Null(Shown(form, typeof(RepairingPage)));
 	}
