@@ -70,19 +70,24 @@ public class PagesTests : IDisposable
 		IOSDeviceManager.Instance.StartiTunesListen();
 	}
 
+	// 处理消息直到 done
+	private static void Pump(Func<bool> done, int seconds, string what)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!done())
+		{
+			if (DateTime.Now > end)
+				throw new TimeoutException(what);
+			Application.DoEvents();
+			Thread.Sleep(20);
+		}
+	}
+
 	// 处理消息直到这个类型的页显示出来
 	private Control WaitForPage(Type type, int seconds = 20)
 	{
-		DateTime end = DateTime.Now.AddSeconds(seconds);
-		while (DateTime.Now < end)
-		{
-			Application.DoEvents();
-			Control page = Shown(form, type);
-			if (page != null)
-				return page;
-			Thread.Sleep(20);
-		}
-		throw new TimeoutException(type.Name + " not shown");
+		Pump(() => Shown(form, type) != null, seconds, type.Name + " not shown");
+		return Shown(form, type);
 	}
 
 	private T WaitForPage<T>(int seconds = 20) where T : Control
@@ -129,6 +134,29 @@ public class PagesTests : IDisposable
 		Assert.NotNull(WithText(page, "Test Phone"));
 		Assert.NotNull(WithText(page, "F2LTEST0001"));
 		WaitForPage<UnkownDevicePage>();
+	}
+
+	[Fact]
+	public void LockedDeviceAsksForThePasscodeUntilItIsUnplugged()
+	{
+		bool asked = false;
+		using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+		{
+			// 锁屏窗是模态的：它开着时计时器照样走
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				foreach (Form open in Application.OpenForms)
+					asked |= open is LockScreenForm;
+			};
+			timer.Start();
+			Nav<IMainPageNavigate>().ShowDevicePage(null);
+			// 序列号只在 lockdown 会话里读得到：读不到它的设备是锁屏的
+			Plug("Mode=normal\nDisconnect=5\n" + Phone.Replace("SerialNumber=F2LTEST0001\n", ""));
+			Pump(() => asked, 20, "no passcode asked");
+		}
+		WaitForPage<UnkownDevicePage>();
+		Assert.Null(Shown(form, typeof(NormalInfoPage)));
 	}
 
 	[Theory]
