@@ -113,11 +113,11 @@ public class DeviceTests
 	[Fact]
 	public void NormalDeviceConnectsWithItsValuesAndDisconnects()
 	{
-		DeviceConnectEventArgs connected = Detect("Mode=normal\nDisconnect=2\nUserName=Tester\n" + Phone, DeviceConnectAction.MuxConnection, 10000, true);
+		DeviceConnectEventArgs connected = Detect("Mode=normal\nDisconnect=2\n" + Phone, DeviceConnectAction.MuxConnection, 10000, true);
 		Assert.NotNull(connected);
 		Assert.Equal("12.1.4", connected.Device.ProductVersion);
 		Assert.Equal("F2LTEST0001", connected.Device.SerialNumber);
-		Assert.Equal("Tester", connected.Device.UserName);
+		Assert.Equal("Test Phone", connected.Device.UserName);
 		Assert.Equal(0x1A2B3C4D5E6FL, connected.Device.ECID);
 		Assert.False(connected.Device.Jailbreaked);
 

@@ -131,7 +131,7 @@ public class PagesTests : IDisposable
 		Plug("Mode=normal\nDisconnect=6\n" + Phone);
 
 		NormalInfoPage page = WaitForPage<NormalInfoPage>();
-		Assert.NotNull(WithText(page, "Test Phone"));
+		Assert.NotNull(WithText(page, "iPhone 7"));
 		Assert.NotNull(WithText(page, "F2LTEST0001"));
 		WaitForPage<UnkownDevicePage>();
 	}

@@ -23,7 +23,7 @@ namespace Syromex.FixiOSDevice
             {
                 AppleMobileDeviceAPI.AMDeviceConnect(devicePtr);
                 AppleMobileDeviceAPI.AMDeviceStartSession(devicePtr);
-                foreach (string key in new string[] { "UniqueDeviceID", "UniqueChipID", "ProductType", "DeviceName", "UserName",
+                foreach (string key in new string[] { "UniqueDeviceID", "UniqueChipID", "ProductType", "DeviceName",
                     "ProductVersion", "BasebandVersion", "RegionInfo", "SerialNumber" })
                 {
                     string xml = AppleMobileDeviceAPI.AMDeviceCopyStrValue(devicePtr, null, key);
@@ -67,9 +67,26 @@ namespace Syromex.FixiOSDevice
 
         public string ProductType { get { return GetString("ProductType"); } }
 
-        public string DeviceName { get { return GetString("DeviceName"); } }
+        /// <summary>
+        /// 型号名（如 iPhone 7），取自支持设备目录，与非正常模式设备的 DeviceName 一致
+        /// </summary>
+        public string DeviceName
+        {
+            get
+            {
+                foreach (DeviceTypeMap map in Configs.Instance.SupportDevice)
+                {
+                    if (string.Equals(map.ProductType, ProductType, StringComparison.OrdinalIgnoreCase))
+                        return map.DisplayName;
+                }
+                return ProductType;
+            }
+        }
 
-        public string UserName { get { return GetString("UserName"); } }
+        /// <summary>
+        /// 用户给设备起的名字，即锁定服务的 DeviceName
+        /// </summary>
+        public string UserName { get { return GetString("DeviceName"); } }
 
         public string ProductVersion { get { return GetString("ProductVersion"); } }
 
