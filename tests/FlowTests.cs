@@ -84,37 +84,10 @@ public class FlowTests : IDisposable
 		typeof(Configs).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
-	private static Control Shown(Control parent, Type type)
-	{
-		foreach (Control c in parent.Controls)
-		{
-			if (!c.Visible)
-				continue;
-			if (c.GetType() == type)
-				return c;
-			Control found = Shown(c, type);
-			if (found != null)
-				return found;
-		}
-		return null;
-	}
-
-	// 处理消息直到 done 成立
-	private static void Wait(Func<bool> done, int seconds = 60)
-	{
-		DateTime end = DateTime.Now.AddSeconds(seconds);
-		while (!done())
-		{
-			Assert.True(DateTime.Now < end, "timed out");
-			Application.DoEvents();
-			Thread.Sleep(20);
-		}
-	}
-
 	private T WaitForPage<T>() where T : Control
 	{
-		Wait(() => Shown(form, typeof(T)) != null);
-		return (T)Shown(form, typeof(T));
+		PagesTests.Pump(() => PagesTests.Shown(form, typeof(T)) != null, 60, typeof(T).Name + " not shown");
+		return (T)PagesTests.Shown(form, typeof(T));
 	}
 
 	private static Control Child(Control parent, string name)
@@ -134,7 +107,7 @@ public class FlowTests : IDisposable
 		Button download = (Button)Child(WaitForPage<SelectPage>(), "BtnDown");
 		Assert.True(download.Enabled);
 		download.PerformClick();
-		Assert.NotNull(Shown(form, typeof(DownloadPage)));
+		Assert.NotNull(PagesTests.Shown(form, typeof(DownloadPage)));
 	}
 
 	[Fact]
@@ -156,8 +129,8 @@ public class FlowTests : IDisposable
 		DownloadFromSelectPage();
 
 		VerifyingPage verifying = WaitForPage<VerifyingPage>();
-		Wait(() => Child(verifying, "lblCheckOutError").Visible);
-		Assert.Null(Shown(form, typeof(ReadyPage)));
+		PagesTests.Pump(() => Child(verifying, "lblCheckOutError").Visible, 60, "no verify error");
+		Assert.Null(PagesTests.Shown(form, typeof(ReadyPage)));
 		((Button)Child(verifying, "btnBack")).PerformClick();
 		SelectPage select = WaitForPage<SelectPage>();
 		Assert.Equal("12.1.4", Child(select, "cmbVersion").Text);
@@ -179,7 +152,7 @@ public class FlowTests : IDisposable
 		((Button)Child(ready, "btnReg")).PerformClick();
 
 		Assert.Equal(new[] { typeof(WAFTrailForm) }, dialogs);
-		Assert.NotNull(Shown(form, typeof(ReadyPage)));
-		Assert.Null(Shown(form, typeof(RepairingPage)));
+		Assert.NotNull(PagesTests.Shown(form, typeof(ReadyPage)));
+		Assert.Null(PagesTests.Shown(form, typeof(RepairingPage)));
 	}
 }

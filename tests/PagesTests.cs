@@ -71,7 +71,7 @@ public class PagesTests : IDisposable
 	}
 
 	// 处理消息直到 done
-	private static void Pump(Func<bool> done, int seconds, string what)
+	internal static void Pump(Func<bool> done, int seconds, string what)
 	{
 		DateTime end = DateTime.Now.AddSeconds(seconds);
 		while (!done())
@@ -95,7 +95,7 @@ public class PagesTests : IDisposable
 		return (T)WaitForPage(typeof(T), seconds);
 	}
 
-	private static Control Shown(Control parent, Type type)
+	internal static Control Shown(Control parent, Type type)
 	{
 		foreach (Control c in parent.Controls)
 		{
