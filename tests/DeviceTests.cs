@@ -52,11 +52,16 @@ public class DeviceTests
 	// 等 IOSDeviceManager 报出 wanted；description 为 null 时接着上一次的监听
 	private static DeviceConnectEventArgs Detect(string description, DeviceConnectAction wanted, int milliseconds = 10000, bool keepListening = false)
 	{
+		IOSDeviceManager manager = IOSDeviceManager.Instance;
 		if (description != null)
+		{
+			// 之前的监听停止后，普通连接的通知仍会迟到 1.2 秒：等它过去
+			manager.StopListen();
+			Thread.Sleep(1500);
 			File.WriteAllText(deviceFile, description);
+		}
 		BlockingCollection<DeviceConnectEventArgs> events = new BlockingCollection<DeviceConnectEventArgs>();
 		DeviceConnectEventHandler handler = (sender, e) => events.Add(e);
-		IOSDeviceManager manager = IOSDeviceManager.Instance;
 		manager.Connect += handler;
 		try
 		{
