@@ -305,8 +305,8 @@ namespace ZALRELIN.Device.IOS.COM {
     /// Uninstall key as seen by the current process view. The next constant is the 32-bit view
     /// under WOW6432Node, so the caller picks the registry view to search.
     /// </summary>
-    private const string itunesRegPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
-    private const string itunes64RegPath = @"SOFTWARE\wow6432node\Microsoft\Windows\CurrentVersion\Uninstall";
+    internal const string itunesRegPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
+    internal const string itunes64RegPath = @"SOFTWARE\wow6432node\Microsoft\Windows\CurrentVersion\Uninstall";
     static bool dllLoadSuccess = false;
     static AppleMobileDeviceAPI() {
     }

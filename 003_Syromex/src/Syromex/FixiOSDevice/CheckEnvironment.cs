@@ -13,10 +13,10 @@ namespace Syromex.FixiOSDevice
 
         public static string GetiTunesVersion()
         {
-            string version = AppleMobileDeviceAPI.checkiTunesInstall(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\");
+            string version = AppleMobileDeviceAPI.checkiTunesInstall(AppleMobileDeviceAPI.itunesRegPath);
             if (string.IsNullOrEmpty(version))
             {
-                version = AppleMobileDeviceAPI.checkiTunesInstall(@"SOFTWARE\wow6432node\Microsoft\Windows\CurrentVersion\Uninstall");
+                version = AppleMobileDeviceAPI.checkiTunesInstall(AppleMobileDeviceAPI.itunes64RegPath);
             }
             return version;
         }
