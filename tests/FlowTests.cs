@@ -19,8 +19,9 @@ public class FlowTests : IDisposable
 	private readonly string folder = Path.Combine(Path.GetTempPath(), "flow-fw-" + Guid.NewGuid().ToString("N"));
 	private readonly MainForm form;
 	private readonly System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
-	// 弹出的模态窗会挡住测试：试用窗按 Continue，别的关掉
+	// 弹出的模态窗会挡住测试：试用窗按 trialChoice，别的关掉
 	private readonly List<Type> dialogs = new List<Type>();
+	private string trialChoice = "btnContinue";
 	private Process server;
 
 	public FlowTests()
@@ -34,7 +35,7 @@ public class FlowTests : IDisposable
 			{
 				dialogs.Add(open.GetType());
 				if (open is WAFTrailForm)
-					((Button)Child(open, "btnContinue")).PerformClick();
+					((Button)Child(open, trialChoice)).PerformClick();
 				else
 					open.Close();
 			}
@@ -137,9 +138,14 @@ public class FlowTests : IDisposable
 		Assert.Empty(dialogs);
 	}
 
-	[Fact]
-	public void UnpaidStartShowsTheTrialFormAndStartsNoRepair()
+	[Theory]
+	[InlineData("btnContinue", "")]
+	[InlineData("btnBuyNow", "http://links.vendor.example/go.php?pid={0}&m=db\n")]
+	public void UnpaidStartShowsTheTrialFormAndStartsNoRepair(string choice, string opened)
 	{
+		string log = Path.GetTempFileName();
+		Environment.SetEnvironmentVariable("OPENURL_LOG", log);
+		trialChoice = choice;
 		RepairDeviceInfo info = new RepairDeviceInfo();
 		info.DeviceName = "Test Phone";
 		info.ProductType = "iPhone9,1";
@@ -154,5 +160,8 @@ public class FlowTests : IDisposable
 		Assert.Equal(new[] { typeof(WAFTrailForm) }, dialogs);
 		Assert.NotNull(PagesTests.Shown(form, typeof(ReadyPage)));
 		Assert.Null(PagesTests.Shown(form, typeof(RepairingPage)));
+		// Buy now：设置里没有订购页时打开按 PID 拼出的订购链接
+		Assert.Equal(string.Format(opened, CustomizeClient.PID), File.ReadAllText(log));
+		File.Delete(log);
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -16,9 +17,22 @@ public class ProgramFolder
 	[DllImport("__Internal")]
 	private static extern int mono_runtime_set_main_args(int argc, string[] argv);
 
+	internal const string ITunesKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\iTunes";
+
 	public ProgramFolder()
 	{
 		mono_runtime_set_main_args(1, new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FixiOSDevice.exe") });
+		InstallITunes();
+	}
+
+	// 装了 iTunes 的 Windows：开始页的 iTunes 检查通过
+	internal static void InstallITunes()
+	{
+		using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ITunesKey))
+		{
+			key.SetValue("DisplayName", "iTunes");
+			key.SetValue("DisplayVersion", "12.9.5.7");
+		}
 	}
 }
 
@@ -129,11 +143,33 @@ public class PagesTests : IDisposable
 		Nav<IMainPageNavigate>().ShowDevicePage(null);
 		WaitForPage<UnkownDevicePage>();
 		Plug("Mode=normal\nDisconnect=6\n" + Phone);
+		DateTime plugged = DateTime.Now;
 
 		NormalInfoPage page = WaitForPage<NormalInfoPage>();
 		Assert.NotNull(WithText(page, "iPhone 7"));
 		Assert.NotNull(WithText(page, "F2LTEST0001"));
+		// 回收器的信号也到通知线程（它跑过托管代码）：拔出照样等到时候
+		GC.Collect();
 		WaitForPage<UnkownDevicePage>();
+		Assert.InRange((DateTime.Now - plugged).TotalSeconds, 5.8, 12);
+	}
+
+	[Fact]
+	public void StartWithoutITunesShowsTheITunesPage()
+	{
+		form.Dispose();
+		Registry.LocalMachine.DeleteSubKeyTree(ProgramFolder.ITunesKey);
+		try
+		{
+			form = new MainForm();
+			form.Show();
+			((Button)form.Controls.Find("btnStartScan", true)[0]).PerformClick();
+			WaitForPage<ItunesPage>();
+		}
+		finally
+		{
+			ProgramFolder.InstallITunes();
+		}
 	}
 
 	[Fact]
@@ -197,6 +233,31 @@ public class PagesTests : IDisposable
 		Plug("Mode=dfu\n" + Phone);
 		DfuInfoPage dfu = WaitForPage<DfuInfoPage>();
 		Assert.NotNull(WithText(dfu, "00001A2B3C4D5E6F"));
+	}
+
+	[Fact]
+	public void RecoveryPageShowsAndCopiesTheSerialOfTheUsbInterfaceKey()
+	{
+		// Windows 在手机第一次插上时记下的 USB 接口键
+		Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\DeviceClasses\{a5dcbf10-6530-11d2-901f-00c04fb951ed}\" +
+			"##?#USB#VID_05AC&PID_1281#CPID:8010_CPRV:11_BDID:08_ECID:00001A2B3C4D5E6F_IBFL:3C_SRNM:[F2LUSBKEY01]#{a5dcbf10-6530-11d2-901f-00c04fb951ed}").Close();
+		Nav<IMainPageNavigate>().ShowDevicePage(null);
+		Plug("Mode=recovery\n" + Phone);
+		RecoverInfoPage info = WaitForPage<RecoverInfoPage>();
+		Assert.NotNull(WithText(info, "F2LUSBKEY01"));
+
+		typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(info.Controls.Find("lblSerial", true)[0], new object[] { EventArgs.Empty });
+		Assert.Equal("F2LUSBKEY01", Clipboard.GetText());
+	}
+
+	[Fact]
+	public void RecoveryDeviceOfAModelNotInTheCatalogueTakesTheDfuGuide()
+	{
+		Nav<IMainPageNavigate>().ShowDevicePage(null);
+		Plug("Mode=recovery\nProductType=iPhone5,1\nECID=0x5A5A\nChipID=0x8950\nBoardID=0x00\n");
+		RecoverInfoPage info = WaitForPage<RecoverInfoPage>();
+		((Button)WithText(info, ML.GetText("INF_Repair_Next"))).PerformClick();
+		WaitForPage<DfuModePage>();
 	}
 
 	private static string Firmware(string productType, string version)

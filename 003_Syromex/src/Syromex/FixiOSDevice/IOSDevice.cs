@@ -106,9 +106,9 @@ namespace Syromex.FixiOSDevice
         public uint ChipID;
         public uint ProductID;
         public uint BoardID;
-        public string SerialNumber;
-        public string DeviceName;
-        public string DeviceType;
+        public string SerialNumber = "";
+        public string DeviceName = "";
+        public string DeviceType = "";
     }
 
     public class DeviceConnectEventArgs : EventArgs

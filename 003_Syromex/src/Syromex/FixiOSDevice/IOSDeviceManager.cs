@@ -310,7 +310,7 @@ namespace Syromex.FixiOSDevice
 				string[] arrVIDKeys = classRegKey.GetSubKeyNames();
 				for (int j = 0; j < arrVIDKeys.Length; j++)
 				{
-					string subKeyName = arrVIDKeys[j];
+					string subKeyName = arrVIDKeys[j].ToUpper();
 					bool hasKey = subKeyName.Contains("#VID_05AC&");
 					hasKey = hasKey && subKeyName.Contains("]#{") && subKeyName.Contains("_SRNM:[");
 					hasKey = hasKey && subKeyName.Contains(keyECID);

@@ -31,10 +31,10 @@ namespace Syromex.FixiOSDevice
         }
         private void CreatePage()
         {
-            this.repairPage = new RepairPage();
-            this.pcMain.GControls.Add(this.repairPage);
             this.devicePage = new DevicePage();
             this.pcMain.GControls.Add(this.devicePage);
+            this.repairPage = new RepairPage();
+            this.pcMain.GControls.Add(this.repairPage);
             this.pcMain.ActivePage = this.repairPage;
         }
         private void ChangeActivePage(WUL.Ctrls.GControl activePage, object param)

@@ -23,7 +23,12 @@ namespace Syromex.FixiOSDevice
                 form.ShowDialog(Global.MainForm);
                 if (form.TrailFormDialogResult == TrailFormDialog.Buy)
                 {
-                    CustomizeClient.OpenUrl(CustomizeClient.OrderPage, true);
+                    string url = CustomizeClient.OrderPage;
+                    if (String.IsNullOrEmpty(url))
+                    {
+                        url = string.Format("http://links.vendor.example/go.php?pid={0}&m=db", CustomizeClient.PID);
+                    }
+                    CustomizeClient.OpenUrl(url, true);
                 }
                 else if (form.TrailFormDialogResult == TrailFormDialog.Register)
                 {
