@@ -119,7 +119,7 @@ static void report(subscription *s, int m, int removed)
 static void *notify_thread(void *arg)
 {
   subscription *s = arg;
-  struct timespec start, now;
+  struct timespec start;
   int m, present;
   double after;
   clock_gettime(CLOCK_MONOTONIC, &start);
@@ -134,9 +134,11 @@ static void *notify_thread(void *arg)
   usleep(300 * 1000);  /* like the real library: after the subscribing call has returned */
   report(s, m, 0);
   if (after < 0) return NULL;
-  clock_gettime(CLOCK_MONOTONIC, &now);
-  after -= (now.tv_sec - start.tv_sec) + (now.tv_nsec - start.tv_nsec) / 1e9;
-  if (after > 0) usleep((useconds_t)(after * 1e6));
+  /* until the deadline: signals (Mono's garbage collector) cut a sleep short */
+  start.tv_sec += (time_t)after;
+  start.tv_nsec += (long)((after - (time_t)after) * 1e9);
+  if (start.tv_nsec >= 1000000000) { start.tv_sec++; start.tv_nsec -= 1000000000; }
+  while (clock_nanosleep(CLOCK_MONOTONIC, TIMER_ABSTIME, &start, NULL) == EINTR) ;
   report(s, m, 1);
   return NULL;
 }
