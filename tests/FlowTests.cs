@@ -67,13 +67,19 @@ public class FlowTests : IDisposable
 		return Process.Start(start);
 	}
 
-	// 做好固件包（wrongVersion 时把另一版本的包放在目录要的文件名下），起服务器，目录的固件地址指到它
+	// 做好固件包（wrongVersion 时把另一版本的包放在目录要的文件名下），起服务器
 	private void Serve(string wrongVersion)
 	{
 		using (Process make = FirmwareServer("--make " + folder + " iPhone9,1 " + (wrongVersion ?? "12.1.4")))
 			make.WaitForExit();
 		if (wrongVersion != null)
 			File.Move(Path.Combine(folder, "iPhone9,1_" + wrongVersion + "_Restore.ipsw"), Path.Combine(folder, "iPhone9,1_12.1.4_Restore.ipsw"));
+		StartServer();
+	}
+
+	// 服务器提供 folder，目录的固件地址指到它；返回端口
+	private int StartServer()
+	{
 		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
 		int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -83,6 +89,7 @@ public class FlowTests : IDisposable
 		Environment.SetEnvironmentVariable(Configs.FirmwareUrlVariable, "http://127.0.0.1:" + port + "/");
 		// 目录每个进程只读一次：让下一次读取用上这个地址
 		typeof(Configs).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		return port;
 	}
 
 	private T WaitForPage<T>() where T : Control
@@ -163,5 +170,33 @@ public class FlowTests : IDisposable
 		// Buy now：设置里没有订购页时打开按 PID 拼出的订购链接
 		Assert.Equal(string.Format(opened, CustomizeClient.PID), File.ReadAllText(log));
 		File.Delete(log);
+	}
+
+	[Fact]
+	public void CatalogueRefreshThroughTheProxyTakesOnlyAnXmlCatalogue()
+	{
+		string local = Path.Combine(Global.AppPath, Global.CONF_FILE_NAME);
+		string shipped = File.ReadAllText(local);
+		string served = Path.Combine(folder, "conf.xml");
+		Directory.CreateDirectory(folder);
+		IWebProxy direct = WebRequest.DefaultWebProxy;
+		// 像 http_proxy 指到固件服务器那样：目录更新的链接由它回答
+		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + StartServer() + "/");
+		MethodInfo refresh = typeof(HttpDownload).GetMethod("DoDownloadConfXml", BindingFlags.NonPublic | BindingFlags.Static);
+		try
+		{
+			File.WriteAllText(served, "not a catalogue");
+			refresh.Invoke(null, new object[] { CustomizeUrl.GetRamdiskUrl() });
+			Assert.Equal(shipped, File.ReadAllText(local));
+
+			File.WriteAllText(served, shipped.Replace("</SupportDevice>", "<Device ProductCode=\"0x801506\" DisplayName=\"iPhone X\" ProductType=\"iPhone10,3\" Model=\"A1865\"/></SupportDevice>"));
+			refresh.Invoke(null, new object[] { CustomizeUrl.GetRamdiskUrl() });
+			Assert.Contains(new Configs(local).SupportDevice, d => d.DisplayName == "iPhone X");
+		}
+		finally
+		{
+			WebRequest.DefaultWebProxy = direct;
+			File.WriteAllText(local, shipped);
+		}
 	}
 }

@@ -1,5 +1,6 @@
 // 替身：固件下载服务器。conf.xml 里的固件地址由环境变量 FIXIOS_FIRMWARE_URL 指到这里（见 Configs）。
-//   FirmwareServer.exe <文件夹> [端口]     在 http://127.0.0.1:<端口>/（默认 8090）提供文件夹里的文件（GET、HEAD）
+//   FirmwareServer.exe <文件夹> [端口]     在 http://127.0.0.1:<端口>/（默认 8090）提供文件夹里的文件（GET、HEAD）；
+//                                         也当 http_proxy：链接服务的 go.php?...&m=c8（目录更新）给出文件夹里的 conf.xml
 //   FirmwareServer.exe --make <文件夹> <ProductType> <ProductVersion>
 //                                         做一个小固件包 <ProductType>_<ProductVersion>_Restore.ipsw：
 //                                         zip（存储不压缩、固定时间，内容相同则 SHA-1 相同），含 Restore.plist 和一个填充文件；
@@ -7,6 +8,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -36,45 +38,48 @@ namespace FirmwareServer
             }
             string root = Path.GetFullPath(args[0]);
             int port = args.Length > 1 ? int.Parse(args[1]) : 8090;
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+            // HttpListener 只认 Host 为 127.0.0.1 的请求；代理请求的目标是别的主机，所以直接读 HTTP
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("serving {0} on http://127.0.0.1:{1}/", root, port);
             while (true)
             {
-                HttpListenerContext context = listener.GetContext();
-                ThreadPool.QueueUserWorkItem(delegate { Serve(root, context); });
+                TcpClient client = listener.AcceptTcpClient();
+                ThreadPool.QueueUserWorkItem(delegate { Serve(root, client); });
             }
         }
 
-        static void Serve(string root, HttpListenerContext context)
+        static void Serve(string root, TcpClient client)
         {
-            HttpListenerResponse response = context.Response;
             try
             {
-                string name = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
-                string path = Path.GetFullPath(Path.Combine(root, name));
-                Console.WriteLine("{0} /{1}", context.Request.HttpMethod, name);
-                if (!path.StartsWith(root + Path.DirectorySeparatorChar) || !File.Exists(path))
+                using (client)
+                using (NetworkStream stream = client.GetStream())
                 {
-                    response.StatusCode = 404;
-                    return;
-                }
-                using (FileStream fs = File.OpenRead(path))
-                {
-                    response.ContentType = "application/octet-stream";
-                    response.ContentLength64 = fs.Length;
-                    if (context.Request.HttpMethod != "HEAD")
-                        fs.CopyTo(response.OutputStream);
+                    StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                    // GET /<文件> HTTP/1.1，经代理时 GET http://<主机>/<路径> HTTP/1.1；其后的头不用
+                    string[] request = reader.ReadLine().Split(' ');
+                    while (reader.ReadLine().Length > 0) { }
+                    Uri url = new Uri(new Uri("http://127.0.0.1/"), request[1]);
+                    string name = Uri.UnescapeDataString(url.AbsolutePath).TrimStart('/');
+                    if (name == "go.php" && ("&" + url.Query.TrimStart('?') + "&").Contains("&m=c8&"))
+                        name = "conf.xml";
+                    string path = Path.GetFullPath(Path.Combine(root, name));
+                    Console.WriteLine("{0} {1} -> /{2}", request[0], request[1], name);
+                    bool found = path.StartsWith(root + Path.DirectorySeparatorChar) && File.Exists(path);
+                    using (FileStream fs = found ? File.OpenRead(path) : null)
+                    {
+                        byte[] head = Encoding.ASCII.GetBytes(string.Format("HTTP/1.1 {0}\r\nContent-Type: application/octet-stream\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
+                            found ? "200 OK" : "404 Not Found", found ? fs.Length : 0));
+                        stream.Write(head, 0, head.Length);
+                        if (found && request[0] != "HEAD")
+                            fs.CopyTo(stream);
+                    }
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine("error: " + ex.Message);
-            }
-            finally
-            {
-                try { response.Close(); } catch { }
             }
         }
 
