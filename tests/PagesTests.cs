@@ -239,15 +239,23 @@ public class PagesTests : IDisposable
 	public void RecoveryPageShowsAndCopiesTheSerialOfTheUsbInterfaceKey()
 	{
 		// Windows 在手机第一次插上时记下的 USB 接口键
-		Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\DeviceClasses\{a5dcbf10-6530-11d2-901f-00c04fb951ed}\" +
-			"##?#USB#VID_05AC&PID_1281#CPID:8010_CPRV:11_BDID:08_ECID:00001A2B3C4D5E6F_IBFL:3C_SRNM:[F2LUSBKEY01]#{a5dcbf10-6530-11d2-901f-00c04fb951ed}").Close();
-		Nav<IMainPageNavigate>().ShowDevicePage(null);
-		Plug("Mode=recovery\n" + Phone);
-		RecoverInfoPage info = WaitForPage<RecoverInfoPage>();
-		Assert.NotNull(WithText(info, "F2LUSBKEY01"));
+		string usbKey = @"SYSTEM\CurrentControlSet\Control\DeviceClasses\{a5dcbf10-6530-11d2-901f-00c04fb951ed}\" +
+			"##?#USB#VID_05AC&PID_1281#CPID:8010_CPRV:11_BDID:08_ECID:00001A2B3C4D5E6F_IBFL:3C_SRNM:[F2LUSBKEY01]#{a5dcbf10-6530-11d2-901f-00c04fb951ed}";
+		Registry.LocalMachine.CreateSubKey(usbKey).Close();
+		try
+		{
+			Nav<IMainPageNavigate>().ShowDevicePage(null);
+			Plug("Mode=recovery\n" + Phone);
+			RecoverInfoPage info = WaitForPage<RecoverInfoPage>();
+			Assert.NotNull(WithText(info, "F2LUSBKEY01"));
 
-		typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(info.Controls.Find("lblSerial", true)[0], new object[] { EventArgs.Empty });
-		Assert.Equal("F2LUSBKEY01", Clipboard.GetText());
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(info.Controls.Find("lblSerial", true)[0], new object[] { EventArgs.Empty });
+			Assert.Equal("F2LUSBKEY01", Clipboard.GetText());
+		}
+		finally
+		{
+			Registry.LocalMachine.DeleteSubKey(usbKey);
+		}
 	}
 
 	[Fact]
