@@ -164,7 +164,7 @@ public class MainProgramTests
 	[Fact]
 	public void ITunesVersionComesFromTheUninstallKey()
 	{
-		const string keyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\iTunes";
+		const string keyPath = ProgramFolder.ITunesKey;
 		using (RegistryKey key = Registry.LocalMachine.CreateSubKey(keyPath))
 		{
 			object oldName = key.GetValue("DisplayName");

@@ -8,6 +8,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Win32;
 using Syromex.FixiOSDevice;
 using WUL.Localization;
+using ZALRELIN.Device.IOS.COM;
 using Xunit;
 
 // 测试进程像主程序一样从它的文件夹启动：Global.AppPath（Application.ExecutablePath）指向测试输出里的 FixiOSDevice.exe，
@@ -17,7 +18,7 @@ public class ProgramFolder
 	[DllImport("__Internal")]
 	private static extern int mono_runtime_set_main_args(int argc, string[] argv);
 
-	internal const string ITunesKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\iTunes";
+	internal const string ITunesKey = AppleMobileDeviceAPI.itunesRegPath + "iTunes";
 
 	public ProgramFolder()
 	{

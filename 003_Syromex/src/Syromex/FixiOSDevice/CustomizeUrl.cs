@@ -467,7 +467,7 @@ namespace Syromex.FixiOSDevice
         /// pid=&lt;PID&gt;&amp;m=db. Types without a code, including CPT_PID and CPT_NONE, return
         /// string.Empty.
         /// </summary>
-        private static string GetPIDDefaultpage(CustomizePageType customizePageType)
+        internal static string GetPIDDefaultpage(CustomizePageType customizePageType)
         {
             string appendStr = string.Empty;
             switch (customizePageType)

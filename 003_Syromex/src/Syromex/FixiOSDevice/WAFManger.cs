@@ -26,7 +26,7 @@ namespace Syromex.FixiOSDevice
                     string url = CustomizeClient.OrderPage;
                     if (String.IsNullOrEmpty(url))
                     {
-                        url = string.Format("http://links.vendor.example/go.php?pid={0}&m=db", CustomizeClient.PID);
+                        url = CustomizeUrl.GetPIDDefaultpage(CustomizePageType.CPT_OrderPage);
                     }
                     CustomizeClient.OpenUrl(url, true);
                 }
