@@ -252,6 +252,9 @@ public class PagesTests : IDisposable
 
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(info.Controls.Find("lblSerial", true)[0], new object[] { EventArgs.Empty });
 			Assert.Equal("F2LUSBKEY01", Clipboard.GetText());
+			Clipboard.SetText("-");
+			((Button)info.Controls.Find("btnCopy", true)[0]).PerformClick();
+			Assert.Equal("F2LUSBKEY01", Clipboard.GetText());
 		}
 		finally
 		{

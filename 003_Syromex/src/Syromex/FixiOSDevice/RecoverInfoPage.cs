@@ -183,6 +183,7 @@ namespace Syromex.FixiOSDevice
             this.btnCopy.Size = new System.Drawing.Size(80, 20);
             this.btnCopy.TabIndex = 70;
             this.btnCopy.Text = "Copy";            
+            this.btnCopy.Click += new System.EventHandler(this.lblSerial_Click);
             // 
             // RecoverInfoPage
             // 
