@@ -84,8 +84,13 @@ namespace GALTENEX.Serialization
 
 		public void Save(Stream stream)
 		{
+			Save(stream, true);
+		}
+
+		private void Save(Stream stream, bool indent)
+		{
 			XmlWriterSettings settings = new XmlWriterSettings();
-			settings.Indent = true;
+			settings.Indent = indent;
 			settings.IndentChars = "\t";
 			settings.Encoding = new UTF8Encoding(false);
 			using (XmlWriter writer = XmlWriter.Create(stream, settings))
@@ -107,14 +112,7 @@ namespace GALTENEX.Serialization
 		{
 			using (MemoryStream stream = new MemoryStream())
 			{
-				XmlWriterSettings settings = new XmlWriterSettings();
-				settings.Indent = indent;
-				settings.IndentChars = "\t";
-				settings.Encoding = new UTF8Encoding(false);
-				using (XmlWriter writer = XmlWriter.Create(stream, settings))
-				{
-					ToXml().Save(writer);
-				}
+				Save(stream, indent);
 				return Encoding.UTF8.GetString(stream.ToArray());
 			}
 		}
