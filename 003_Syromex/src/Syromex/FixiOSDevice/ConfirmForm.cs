@@ -38,7 +38,7 @@ namespace Syromex.FixiOSDevice
 
         private void gEdit1_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (gEditDelete.Text.Length > 20)
+            if (gEditDelete.Text.Length >= 20 && !char.IsControl(e.KeyChar))
             {
                 e.Handled = true;
             }
@@ -95,7 +95,7 @@ namespace Syromex.FixiOSDevice
         }
         private void btnOK_Click(object sender, EventArgs e)
         {
-            if (gEditDelete.Text.ToLower() != "000000")
+            if (gEditDelete.Text.ToLower() != "delete")
             {
                 this.gEditDelete.SkinName = "RedEdit";
                 this.gEditDelete.SelectAll();

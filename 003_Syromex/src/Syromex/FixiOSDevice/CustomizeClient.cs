@@ -28,7 +28,7 @@ namespace Syromex.FixiOSDevice
             [MarshalAs(UnmanagedType.LPTStr)]string language);
 
         [DllImport("WSUtilities.dll", CharSet = CharSet.Unicode)]
-        private static extern bool EnumerateCustomizeNameW(IntPtr enumerator, [MarshalAs(UnmanagedType.LPTStr)]string value,
+        private static extern bool EnumerateCustomizeNameW(IntPtr enumerator, [MarshalAs(UnmanagedType.LPTStr)]StringBuilder value,
             long valueSize);
 
         [DllImport("WSUtilities.dll", CharSet = CharSet.Unicode)]
@@ -336,12 +336,12 @@ namespace Syromex.FixiOSDevice
         private static List<string> GetSupportLang()
         {
             List<string> supportList = new List<string>();
-            string value = new string('\0', MAX_SETTING_LEN);
+            StringBuilder value = new StringBuilder(MAX_SETTING_LEN);
             IntPtr hEnumerator = CustomizeNameEnumeratorW((int)NameEnumertorType.LanguageName, string.Empty, m_currentLang.ToString());
 
             while (EnumerateCustomizeNameW(hEnumerator, value, MAX_SETTING_LEN))
             {
-                supportList.Add(string.Copy(value));
+                supportList.Add(value.ToString());
             }
 
             ReleaseCustomizeNameEnumerator(hEnumerator);
@@ -350,7 +350,7 @@ namespace Syromex.FixiOSDevice
 
         private static CBSJumpType StringToCBSJumpType(string jumpType)
         {
-            if (jumpType.Equals("Jump", StringComparison.CurrentCultureIgnoreCase))
+            if (jumpType.Length == 0 || jumpType.Equals("Jump", StringComparison.CurrentCultureIgnoreCase))
                 return CBSJumpType.Jump;
             else if (jumpType.Equals("Disable", StringComparison.CurrentCultureIgnoreCase))
                 return CBSJumpType.Disable;

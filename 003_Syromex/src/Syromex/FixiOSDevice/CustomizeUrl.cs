@@ -21,13 +21,13 @@ namespace Syromex.FixiOSDevice
     class CustomizeUrl
     {
         /// <summary>
-        /// Returns the same literal link on every call; its m=c8 code is the one OpenCustomUrl uses
+        /// Returns the link for the current customer id; its m=c8 code is the one OpenCustomUrl uses
         /// for CUT_Ramdisk.
         /// </summary>
         public static string GetRamdiskUrl()
         {
             string pid = CustomizeClient.PID;
-            return "http://links.vendor.example/go.php?pid=1283&m=c8";
+            return string.Format("http://links.vendor.example/go.php?pid={0}&m=c8", pid);
         }
 
         /// <summary>
@@ -185,6 +185,9 @@ namespace Syromex.FixiOSDevice
                     break;
                 case CustomizeUrlType.CUT_ToolsWhatsAppDataResuce:
                     appendStr = "20";
+                    break;
+                case CustomizeUrlType.CUT_ToolsAll:
+                    appendStr = "22";
                     break;
                 case CustomizeUrlType.CUT_NoiCloudPanel:
                     appendStr = "21";

@@ -247,7 +247,7 @@ namespace Syromex.FixiOSDevice
         void InspectorBackupTime_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             if (httpDownload != null)
-                lblSpeed.Text = string.Format("{0}/s", httpDownload.Speed());
+                SafeInvoke(new MethodInvoker(() => lblSpeed.Text = string.Format("{0}/s", httpDownload.Speed())));
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace Syromex.FixiOSDevice
                 {
                     lblSize.Text = string.Format("{0}/{1}", Global.GetFileSizeStr(value), Global.GetFileSizeStr(max));
                     pbDowning.Maximum = 100;
-                    double result = 100 * value / max;
+                    double result = max > 0 ? 100.0 * value / max : 0;
                     int progress = (int)result;
                     if (progress > pbDowning.Value)
                     {
@@ -330,10 +330,13 @@ namespace Syromex.FixiOSDevice
         {
             DCSystemBehavior.DataCollectItem(DCSystemBehavior.SystemBehavior.DownloadFirmware, null);
 
-            this.pbDowning.Value = 0;
-            this.lblPercent.Text = "0%";
-            this.lblSize.Text = "";
-            this.lblSpeed.Text = "0 kb/s";
+            SafeInvoke(new MethodInvoker(() =>
+            {
+                this.pbDowning.Value = 0;
+                this.lblPercent.Text = "0%";
+                this.lblSize.Text = "";
+                this.lblSpeed.Text = "0 kb/s";
+            }));
             httpDownload.DownloadFile(repairDeviceInfo.URL, repairDeviceInfo.FirewarePath);
         }
 

@@ -210,7 +210,7 @@ namespace Syromex.FixiOSDevice
             }
 
             // A failure changes the headline only while a retry is offered, and it hides Back so
-            // retrying is the only choice. A success leaves the headline as it was.
+            // retrying is the only choice. A success shows the success headline again.
             if (!result.RepairResult)
             {
                 if (needcontinue)
@@ -220,6 +220,10 @@ namespace Syromex.FixiOSDevice
                     this.BtnTry.VisibleCore = true;
                     this.btnBack.Visible = false;
                 }
+            }
+            else
+            {
+                this.lblSucessDesc.Text = "Your device is restarting to normal mode now.";
             }
 
         }

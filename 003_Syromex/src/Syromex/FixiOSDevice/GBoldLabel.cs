@@ -207,7 +207,7 @@ namespace Syromex.FixiOSDevice
         #endregion 初始化
 
         #region 逻辑实现
-        private static bool building = false;
+        private bool building = false;
         private void ReBuild()
         {
             if (this.text == "" || this.text == null || building) return;
@@ -235,6 +235,8 @@ namespace Syromex.FixiOSDevice
                 {
                     int a = this.text.IndexOf("<b>", startIndex);
                     int b = this.text.IndexOf("</b>", startIndex);
+                    if (b == -1)
+                        a = -1;	// 没有结束标记：余下的当正常文字
                     if (startIndex == a)
                     {
                         int lenBld = b - startIndex - 3;
@@ -266,6 +268,12 @@ namespace Syromex.FixiOSDevice
         List<WUL.Ctrls.GLabel> labels = null;
         private void BuildLabels()
         {
+            foreach (WUL.Ctrls.GLabel old in this.labels)
+            {
+                if (old.Font != this.Font)
+                    old.Font.Dispose();
+                old.Dispose();
+            }
             this.Controls.Clear();
             this.labels.Clear();
             this.lineCount = 1;
@@ -421,7 +429,7 @@ namespace Syromex.FixiOSDevice
                             continue;
                         }
 
-                        while (label.Width > lastWidth)
+                        while (label.Width > lastWidth && label.Text.Length > 1)
                             label.Text = label.Text.Remove(label.Text.Length - 1);
                     }
 

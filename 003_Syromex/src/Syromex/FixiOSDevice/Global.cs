@@ -98,12 +98,13 @@ namespace Syromex.FixiOSDevice
             {
                 return false;
             }
+            // 型号号码位数多的更新：先比长度，再比文字
             if (deviceType.ToLower().Contains("iphone"))
-                return string.Compare(deviceType, "iPhone5,1", true) > 0;
+                return deviceType.Length > "iPhone5,1".Length || string.Compare(deviceType, "iPhone5,1", true) > 0;
             if (deviceType.ToLower().Contains("ipad"))
-                return string.Compare(deviceType, "iPad3,4", true) > 0;
+                return deviceType.Length > "iPad3,4".Length || string.Compare(deviceType, "iPad3,4", true) > 0;
             if (deviceType.ToLower().Contains("ipod"))
-                return string.Compare(deviceType, "iPod7,1", true) > 0;
+                return deviceType.Length > "iPod7,1".Length || string.Compare(deviceType, "iPod7,1", true) > 0;
             return true;
         }
 
@@ -199,6 +200,7 @@ namespace Syromex.FixiOSDevice
             else
                 fontSize = new Font(ctrl.Font.FontFamily, ctrl.Font.Size);
             Size tsize = TextRenderer.MeasureText(ctrl.Text, fontSize);
+            fontSize.Dispose();
             return tsize.Width;
         }
 
@@ -207,7 +209,7 @@ namespace Syromex.FixiOSDevice
             CultureInfo fmt = new CultureInfo("en-US");
             NumberFormatInfo info = fmt.NumberFormat;
             if (fileSize == 0)
-                return "0 " + WUL.Localization.ML.GetText("INF_B", "MB");
+                return "0 " + WUL.Localization.ML.GetText("INF_B", "B");
             else if (fileSize >= 1024.000 * 1024.000 * 1024.000 * 1024.000)//TB
                 return string.Format(info, "{0:F} {1}", (fileSize / (1024.000 * 1024.000 * 1024.000 * 1024.000)), WUL.Localization.ML.GetText("INF_TB", "TB"));
             else if (fileSize >= 1024.000 * 1024.000 * 1024.000)//GB
@@ -308,6 +310,7 @@ namespace Syromex.FixiOSDevice
                     if (!System.IO.Directory.Exists(tempFolderPath))
                     {
                         System.IO.Directory.CreateDirectory(tempFolderPath);
+                        File.SetAttributes(tempFolderPath, FileAttributes.Hidden);
                     }
                 }
                 catch
@@ -511,6 +514,10 @@ namespace Syromex.FixiOSDevice
 				autoGenerate.TransformFinalBlock(buffer, 0, bytesRead);
 				utputStr = BitConverter.ToString(autoGenerate.Hash).Replace("-", "").ToUpper();
 				Trace.WriteLine("SHAFromFile_code:" + utputStr);
+			}
+			catch (Exception ex)
+			{
+				Trace.WriteLine("SHAFromFile:" + ex.Message);
 			}
 			finally
 			{

@@ -32,8 +32,7 @@ namespace Syromex.FixiOSDevice
 
         public string Speed()
         {
-            string str = Global.GetFileSizeStr(readlengthSec);
-            readlengthSec = 0;
+            string str = Global.GetFileSizeStr(Interlocked.Exchange(ref readlengthSec, 0));
             return str;
         }
 
@@ -141,7 +140,7 @@ namespace Syromex.FixiOSDevice
                     }
                     if (!pauseDownload)
                     {
-                        readlengthSec += len1;
+                        Interlocked.Add(ref readlengthSec, len1);
                         readLength += len1;
                         fileStream.Write(buff, 0, len1);
 
@@ -150,7 +149,7 @@ namespace Syromex.FixiOSDevice
                         if (DownloadProgress != null)
                             DownloadProgress(readLength, length);
 
-                        if (readLength > length)
+                        if (length > 0 && readLength > length)
                         {
                             break;
                         }

@@ -136,9 +136,9 @@ namespace Syromex.FixiOSDevice
 				hasRestoreModel = false;
 				if (usbListener != null)
 				{
-					// Releases the window handle before the native subscriptions are dropped. Each
+					// Destroys the listener window before the native subscriptions are dropped. Each
 					// handle is zeroed after release, so repeated calls are harmless.
-					usbListener.ReleaseHandle();
+					usbListener.DestroyHandle();
 					usbListener = null;
 				}
 				try
@@ -219,7 +219,7 @@ namespace Syromex.FixiOSDevice
 		private void DeviceRestoreNotificationCallback(IntPtr device, int type, IntPtr user_info)
 		{
 			// Each restore notification starts by clearing the suppression flag, so only the
-			// latest system-recovery device keeps normal notifications blocked.
+			// latest system-recovery device, while it is added, keeps normal notifications blocked.
 			hasRestoreModel = false;
 			int state = AppleMobileDeviceAPI.AMRestorableDeviceGetState(device);
 			int productId = AppleMobileDeviceAPI.AMRestorableDeviceGetProductID(device);
@@ -251,7 +251,7 @@ namespace Syromex.FixiOSDevice
 				}
 				else if (state == 3)
 				{
-					hasRestoreModel = true;
+					hasRestoreModel = (type == 0);
 					action = ((type == 0) ? DeviceConnectAction.AdSystemRecoveryDevice : DeviceConnectAction.RemoveSystemRecoveryDevice);
 					deviceInfo.ECID = AppleMobileDeviceAPI.AMRestorableDeviceGetECID(device);
 					deviceInfo.ProductID = AppleMobileDeviceAPI.AMRestorableDeviceGetProductType(device);
@@ -346,7 +346,9 @@ namespace Syromex.FixiOSDevice
 						break;
 					}
 				}
+				classRegKey.Close();
 			}
+			regKey.Close();
 			return;
 		}
 
@@ -386,8 +388,8 @@ namespace Syromex.FixiOSDevice
 				if (deviceInfo.ProductID == 0)
 				{
 					// With no product type, an entry matches when its code contains both CPID and
-					// BDID, ignoring case. When both are empty, the first entry matches.
-					if (maps[i].ProductCode.ToLower().Contains(CPID.ToLower()) && maps[i].ProductCode.ToLower().Contains(BDID.ToLower()))
+					// BDID, ignoring case. When CPID is empty, no entry matches.
+					if (CPID != "" && maps[i].ProductCode.ToLower().Contains(CPID.ToLower()) && maps[i].ProductCode.ToLower().Contains(BDID.ToLower()))
 					{
 						deviceInfo.DeviceName = maps[i].DisplayName;
 						deviceInfo.DeviceType = maps[i].ProductType;

@@ -103,6 +103,10 @@ namespace Syromex.FixiOSDevice
 			}
 			bool hasdouble = false;
 			string year = this.GetYearFromSerial(serial, ref hasdouble);
+			if (year == null)
+			{
+				return "N/A";
+			}
 			int week = this.GetWeekFromSerial(serial);
 			if (hasdouble)
 			{
@@ -125,6 +129,10 @@ namespace Syromex.FixiOSDevice
 			serial = serial.ToLower();
 			string yearchar = serial.Substring(3, 1);
 			int index = "cdfghjklmnpqrstvwxyz".IndexOf(yearchar);
+			if (index < 0)
+			{
+				return null;
+			}
 			hasdouble = ((index + 1) % 2 == 0);
 			int year = 2012;
 			switch (index)

@@ -278,7 +278,8 @@ namespace Syromex.FixiOSDevice
         private void lblSerial_Click(object sender, EventArgs e)
         {
             Clipboard.Clear();
-            Clipboard.SetText(this.deviceInfo.SerialNumber);
+            if (!string.IsNullOrEmpty(this.deviceInfo.SerialNumber))
+                Clipboard.SetText(this.deviceInfo.SerialNumber);
         }
 
         private void BtnTurnto_Click(object sender, EventArgs e)

@@ -433,7 +433,7 @@ namespace Syromex.FixiOSDevice
                             {
                                 if (MatchPath(childNode, LastBackuPath))
                                 {
-                                    currNode = tvFolders.Nodes[i];
+                                    currNode = childNode;
                                 }
                                 break;
                             }
@@ -890,7 +890,15 @@ namespace Syromex.FixiOSDevice
             string fullName = (string)currNode.Tag;
             if (!string.IsNullOrEmpty(fullName))
             {
-                string[] files = System.IO.Directory.GetFiles(fullName);
+                recoverPath = fullName;
+                string[] files = new string[0];
+                try
+                {
+                    files = System.IO.Directory.GetFiles(fullName);
+                }
+                catch (SystemException)
+                {
+                }
                 foreach (string file in files)
                 {
                     string extension = System.IO.Path.GetExtension(file);

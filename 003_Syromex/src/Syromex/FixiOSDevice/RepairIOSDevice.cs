@@ -115,7 +115,8 @@ namespace Syromex.FixiOSDevice
 			RepairResult result = RepairResult.Successful;
 			if (!keepdata)
 			{
-				UnZipFiles(ipswFilePath, destipswPath+ "\\");
+				if (!UnZipFiles(ipswFilePath, destipswPath+ "\\"))
+					result = RepairResult.UnknownError;
                 System.Threading.Thread.Sleep(ProgressMax * 1);
                 Trace.WriteLine("User Official firmware package.");
             }
@@ -140,6 +141,8 @@ namespace Syromex.FixiOSDevice
 				args = string.Format(@"-t {0} -p {1}", "123456", destipswPath);
 				string appPath = System.IO.Path.Combine(Global.AppPath, "UpDateIPSW.exe");
 				Trace.WriteLine("Repair Device Param:" + args);
+				repairSJResult = RepairResult.StatusNOChanged;
+				ErrorValue = string.Empty;
                 RunRepairApp(appPath, args, ref resultvalue);
 				while (repairSJResult == RepairResult.StatusNOChanged)
 				{
@@ -150,7 +153,14 @@ namespace Syromex.FixiOSDevice
 					//客户端升级失败的情况
 					if (!CheckShuaiJIExe())
 					{
-						repairSJResult = RepairResult.UnknownError;
+						//进程退出后等它的输出读完，成功的标记可能还没处理
+						try
+						{
+							procRepair.WaitForExit();
+						}
+						catch { }
+						if (repairSJResult == RepairResult.StatusNOChanged)
+							repairSJResult = RepairResult.UnknownError;
 						break;
 					}
 					System.Threading.Thread.Sleep(500);
@@ -190,6 +200,8 @@ namespace Syromex.FixiOSDevice
 
 		private bool UnZipFiles(string file, string dir)
 		{
+			WUL.Zip.ZipInputStream s = null;
+			FileStream streamWriter = null;
 			try
 			{
                 if (deviceBackupTime == -1) deviceBackupTime = 0;
@@ -202,7 +214,7 @@ namespace Syromex.FixiOSDevice
 				{
 					baseFullPath += Path.DirectorySeparatorChar;
 				}
-				WUL.Zip.ZipInputStream s = new WUL.Zip.ZipInputStream(File.OpenRead(file));
+				s = new WUL.Zip.ZipInputStream(File.OpenRead(file));
 				WUL.Zip.ZipEntry theEntry;
 				while ((theEntry = s.GetNextEntry()) != null)
 				{
@@ -225,7 +237,7 @@ namespace Syromex.FixiOSDevice
 					if (fileName != String.Empty)
 					{
                        
-						FileStream streamWriter = File.Create(dir + theEntry.Name);
+						streamWriter = File.Create(dir + theEntry.Name);
 
 						int size = 2048;
 						byte[] data = new byte[2048];
@@ -248,7 +260,13 @@ namespace Syromex.FixiOSDevice
 				return true;
 			}
 			catch (Exception)
-			{ return false; }
+			{
+				if (streamWriter != null)
+					streamWriter.Close();
+				if (s != null)
+					s.Close();
+				return false;
+			}
 		}
 
         private bool CheckShuaiJIExe()  //true执行中 false执行完成
@@ -284,7 +302,7 @@ namespace Syromex.FixiOSDevice
         {
             int[] num = new int[] { 0, 60 * 500, 60 * 2 * 500, 60 * 10 * 500, 60 * 18 * 500, 60 * 30 * 500, 60 * 240 * 500 };
             double[] percent = new double[] { 0.1, 0.3, 0.5, 0.7, 0.8, 0.9, 0.99 };
-            double p = 0.1;
+            double p = 0.99;
             for (int i = 1; i < 7; i++)
             {
                 if (backupTime <= num[i])
@@ -320,6 +338,7 @@ namespace Syromex.FixiOSDevice
 				startinfo.CreateNoWindow = true;
 				startinfo.WindowStyle = ProcessWindowStyle.Hidden;
 				System.Diagnostics.Process exe = System.Diagnostics.Process.Start(startinfo);
+				System.Threading.Tasks.Task<string> output = exe.StandardOutput.ReadToEndAsync();
                 if (deviceBackupTime == -1)
                     deviceBackupTime = 0;
                 while (!exe.HasExited)
@@ -341,7 +360,7 @@ namespace Syromex.FixiOSDevice
                         return RepairResult.Cancel;
                     }
                 }
-				resultValue = exe.StandardOutput.ReadToEnd();
+				resultValue = output.Result;
 				Trace.WriteLine("Check OutPut: " + resultValue);
 				if (resultValue.ToLower().Contains("error_succeed"))
 				{
@@ -373,8 +392,8 @@ namespace Syromex.FixiOSDevice
 				procRepair = System.Diagnostics.Process.Start(startinfo);
                 if(deviceBackupTime == -1)
                     deviceBackupTime = 0;
-				procRepair.BeginOutputReadLine();
 				procRepair.OutputDataReceived += new DataReceivedEventHandler(process_OutputDataReceived);
+				procRepair.BeginOutputReadLine();
 			}
 			catch (Exception e)
 			{

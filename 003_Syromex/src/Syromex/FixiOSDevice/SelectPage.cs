@@ -160,6 +160,7 @@ namespace Syromex.FixiOSDevice
             {
                 this.deviceInfo = (UnNormalDeviceInfo)param;
                 this.ecid = this.deviceInfo.ECID;
+                this.uniqueDeviceID = null;
                 dt = deviceInfo.DeviceType;
                 UpdateSelectItem(dt, deviceInfo.DeviceName);
             }
@@ -305,6 +306,7 @@ namespace Syromex.FixiOSDevice
         {
             string DisplayName = this.cmbSupport.Text;
             string maode = this.cmbModel.Text;
+            this.shaCode = string.Empty;
             DeviceTypeMap[] devices = Configs.Instance.SupportDevice;
             foreach (DeviceTypeMap map in devices)
             {

@@ -88,7 +88,7 @@ namespace Syromex.FixiOSDevice
 			}
 			catch
 			{
-				result = 0;
+				result = -1;
 			}
 
 			return result;
@@ -423,7 +423,7 @@ namespace Syromex.FixiOSDevice
 
 		protected virtual void Dispose(bool dispossing)
 		{
-			if (dispossing && !disposed)
+			if (!disposed)
 			{
 				disposed = true;
 				Destroy();

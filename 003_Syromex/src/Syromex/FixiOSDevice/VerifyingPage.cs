@@ -149,8 +149,8 @@ namespace Syromex.FixiOSDevice
 
         public void OnPageLeave()
         {
-            this.imgRepairing.Animated = true;
-            this.imgProgressWait.Animated = true;
+            this.imgRepairing.Animated = false;
+            this.imgProgressWait.Animated = false;
             repairDeviceInfo = null;
         }
 

@@ -105,7 +105,7 @@ namespace Syromex.FixiOSDevice
             const uint SHGFI_LINKOVERLAY = 0x000008000; //添加快捷方式覆盖图标 
 
             uint flags = SHGFI_ICON | SHGFI_USEFILEATTRIBUTES;
-            if (FolderType.Closed == folderType)
+            if (FolderType.Open == folderType)
             {
                 flags += 2;
             }

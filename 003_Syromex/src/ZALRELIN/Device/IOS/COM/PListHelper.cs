@@ -20,6 +20,7 @@ namespace ZALRELIN.Device.IOS.COM
                 if (cfptr != IntPtr.Zero)
                 {
                     IntPtr cfptrXML = CFLibrary.CFPropertyListCreateData(IntPtr.Zero, cfptr, CFPropertyListFormat.XMLFormat, 0, IntPtr.Zero);
+                    CFLibrary.CFRelease(cfptr);
                     if (cfptrXML != IntPtr.Zero)
                     {
                         try
@@ -51,6 +52,7 @@ namespace ZALRELIN.Device.IOS.COM
                 if (cfptr != IntPtr.Zero)
                 {
                     IntPtr cfptrPlist = CFLibrary.CFPropertyListCreateData(IntPtr.Zero, cfptr, CFPropertyListFormat.BinaryFormat, 0, IntPtr.Zero);
+                    CFLibrary.CFRelease(cfptr);
                     if (cfptrPlist != IntPtr.Zero)
                     {
                         using (var pref = new CFData(cfptrPlist))
