@@ -270,7 +270,7 @@ namespace Syromex.FixiOSDevice
         {
             foreach (WUL.Ctrls.GLabel old in this.labels)
             {
-                if (old.Font != this.Font)
+                if (old.Font.Bold && old.Font != this.Font)
                     old.Font.Dispose();
                 old.Dispose();
             }
