@@ -122,7 +122,17 @@ public class FlowTests : IDisposable
 	public void DownloadedFirmwareThatMatchesItsShaLeadsToReadyPage()
 	{
 		Serve(null);
-		DownloadFromSelectPage();
+		// 下载在线程池里跑：页面上的控件只能由界面线程改
+		Control.CheckForIllegalCrossThreadCalls = true;
+		try
+		{
+			DownloadFromSelectPage();
+			Thread.Sleep(1500);
+		}
+		finally
+		{
+			Control.CheckForIllegalCrossThreadCalls = false;
+		}
 
 		ReadyPage ready = WaitForPage<ReadyPage>();
 		Assert.Equal("Test Phone", Child(ready, "lblNameValue").Text);
@@ -169,6 +179,36 @@ public class FlowTests : IDisposable
 		Assert.Null(PagesTests.Shown(form, typeof(RepairingPage)));
 		// Buy now：设置里没有订购页时打开按 PID 拼出的订购链接
 		Assert.Equal(string.Format(opened, CustomizeClient.PID), File.ReadAllText(log));
+		File.Delete(log);
+	}
+
+	[Fact]
+	public void ConfirmFormTakesTheWordItAsksFor()
+	{
+		using (ConfirmForm confirm = new ConfirmForm(new RepairDeviceInfo()))
+		{
+			confirm.Show();
+			Control word = Child(confirm, "gEditDelete");
+			Button ok = (Button)Child(confirm, "btnOK");
+			word.Text = "000000";
+			ok.PerformClick();
+			Assert.Equal(DialogResult.None, confirm.DialogResult);
+			word.Text = "Delete";
+			ok.PerformClick();
+			Assert.Equal(DialogResult.OK, confirm.DialogResult);
+		}
+	}
+
+	[Fact]
+	public void CustomerSettingsListTheirLanguagesAndOpenTheToolsLink()
+	{
+		// 像 Program.Main 那样读 exe 旁边的客户设置
+		CustomizeClient.Init(Path.Combine(Application.StartupPath, Program.CustomizeFileName), LanguageCode.ENG);
+		Assert.Contains("DEU", CustomizeClient.SupportLanguage);
+		string log = Path.GetTempFileName();
+		Environment.SetEnvironmentVariable("OPENURL_LOG", log);
+		CustomizeUrl.OpenCustomUrl(CustomizeUrlType.CUT_ToolsAll);
+		Assert.EndsWith("&num=22\n", File.ReadAllText(log));
 		File.Delete(log);
 	}
 

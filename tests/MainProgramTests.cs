@@ -129,6 +129,14 @@ public class MainProgramTests
 	}
 
 	[Fact]
+	public void BoldLabelKeepsTheTextOfAnUnclosedTag()
+	{
+		GBoldLabel label = new GBoldLabel();
+		label.LabelText = "<b>abc";
+		Assert.Equal("<b>abc", label.Controls[0].Text);
+	}
+
+	[Fact]
 	public void LicenceCheckRefuses()
 	{
 		Assert.False(WAFManger.CheckWAFAuath());

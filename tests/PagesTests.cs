@@ -143,12 +143,14 @@ public class PagesTests : IDisposable
 	{
 		Nav<IMainPageNavigate>().ShowDevicePage(null);
 		WaitForPage<UnkownDevicePage>();
-		Plug("Mode=normal\nDisconnect=6\n" + Phone);
+		// 第四位不在年份表里的序列号（新的随机格式）：生产日期不可知
+		Plug("Mode=normal\nDisconnect=6\n" + Phone.Replace("F2LTEST0001", "F2L2EST0001"));
 		DateTime plugged = DateTime.Now;
 
 		NormalInfoPage page = WaitForPage<NormalInfoPage>();
 		Assert.NotNull(WithText(page, "iPhone 7"));
-		Assert.NotNull(WithText(page, "F2LTEST0001"));
+		Assert.NotNull(WithText(page, "F2L2EST0001"));
+		Assert.Equal("N/A", page.Controls.Find("lblDateValue", true)[0].Text);
 		// 回收器的信号也到通知线程（它跑过托管代码）：拔出照样等到时候
 		GC.Collect();
 		WaitForPage<UnkownDevicePage>();
@@ -319,6 +321,32 @@ public class PagesTests : IDisposable
 		Nav<IMainPageNavigate>().ShowRepairPage(null);
 		Nav<IRepairPageNavigate>().ShowRepairPage(info);
 		Assert.NotNull(Shown(form, typeof(RepairingPage)));
+		FinishPage finish = WaitForPage<FinishPage>(60);
+
+		Assert.NotNull(WithText(finish, ML.GetText("INF_Repair_Fail")));
+		Assert.Contains("Mode=recovery", File.ReadAllText(deviceFile));
+		File.Delete(info.FirewarePath);
+
+		// 重试成功：标题不再是失败
+		RepairDeviceResult retried = new RepairDeviceResult();
+		retried.RepairResult = true;
+		Nav<IRepairPageNavigate>().ShowFinishPage(retried);
+		Assert.Null(WithText(finish, ML.GetText("INF_Repair_Fail")));
+	}
+
+	[Fact]
+	public void FirmwareThatCannotBeUnpackedEndsOnFinishPageAsFailure()
+	{
+		File.WriteAllText(deviceFile, "Mode=recovery\n" + Phone);
+		RepairDeviceInfo info = new RepairDeviceInfo();
+		info.FirewarePath = Firmware("iPhone9,1", "12.1.4");
+		info.ProductType = "iPhone9,1";
+		// 上一次修复解开的固件还在临时文件夹里，这次的包坏了
+		new FastZip().ExtractZip(info.FirewarePath, Path.Combine(Global.GetTempFolder(), "Repair"), null);
+		File.WriteAllText(info.FirewarePath, "not a firmware package");
+
+		Nav<IMainPageNavigate>().ShowRepairPage(null);
+		Nav<IRepairPageNavigate>().ShowRepairPage(info);
 		FinishPage finish = WaitForPage<FinishPage>(60);
 
 		Assert.NotNull(WithText(finish, ML.GetText("INF_Repair_Fail")));
