@@ -36,6 +36,21 @@ public class VideoCaptureTests
 		File.Delete(jpeg);
 	}
 
+	[Fact]
+	public void CaptureFreesItsWindowBitmap()
+	{
+		// 2000x1500 的预览每抓一次约 11 MB；不释放时 20 次就多出两百多 MB
+		var host = new VideoCapture.PreviewHandlerHost { Width = 2000, Height = 1500 };
+		host.Open("");
+		var form = new VideoCapture.frmCapture();
+		long before = Process.GetCurrentProcess().WorkingSet64;
+		for (int i = 0; i < 20; i++)
+			form.PrtWindow(host.Handle).Dispose();
+		Assert.True(Process.GetCurrentProcess().WorkingSet64 - before < 100 << 20);
+		host.Dispose();
+		form.Dispose();
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]

@@ -20,6 +20,9 @@ namespace VideoCapture
 		[DllImport("User32.dll")]
 		static extern IntPtr GetWindowDC(IntPtr hwnd);
 		
+		[DllImport("User32.dll")]
+		static extern int ReleaseDC(IntPtr hwnd, IntPtr hdc);
+		
 		[DllImport("user32.dll")]
 		static extern int GetWindowRect(IntPtr hwnd, out Rect lpRect);
 		
@@ -50,6 +53,9 @@ namespace VideoCapture
 		
 		[DllImport("gdi32.dll")]
 		static extern IntPtr DeleteDC(IntPtr hDc);
+		
+		[DllImport("gdi32.dll")]
+		static extern bool DeleteObject(IntPtr hObject);
 		
 		[DllImport("user32.dll")]
 		static extern bool PrintWindow(IntPtr hwnd, IntPtr hdcBlt, UInt32 nFlags);
@@ -181,8 +187,9 @@ namespace VideoCapture
 			// holds hBmp.
 			PrintWindow(hWnd, hdcMem, 0);
 			Bitmap b = Bitmap.FromHbitmap(hBmp);
-			DeleteDC(hdcSrc);
+			ReleaseDC(hWnd, hdcSrc);
 			DeleteDC(hdcMem);
+			DeleteObject(hBmp);
 			return b;
 		}
 		

@@ -1,9 +1,10 @@
 /*
  * Stand-in for the Win32 window capture calls of user32.dll / gdi32.dll that frmCapture.PrtWindow
- * uses (GetWindowDC, GetWindowRect, CreateCompatibleDC, CreateCompatibleBitmap, SelectObject,
- * PrintWindow, DeleteDC). Under Mono an HBITMAP for Bitmap.FromHbitmap is a libgdiplus GpBitmap, so
- * CreateCompatibleBitmap makes one over its own pixel buffer, and PrintWindow copies into it the
- * pixels that the preview stand-in drew for that window (SetWindowFrame).
+ * uses (GetWindowDC, ReleaseDC, GetWindowRect, CreateCompatibleDC, CreateCompatibleBitmap,
+ * SelectObject, PrintWindow, DeleteDC, DeleteObject). Under Mono an HBITMAP for Bitmap.FromHbitmap is
+ * a libgdiplus GpBitmap, so CreateCompatibleBitmap makes one over its own pixel buffer (DeleteObject
+ * frees both), and PrintWindow copies into it the pixels that the preview stand-in drew for that
+ * window (SetWindowFrame).
  */
 #include <stdlib.h>
 #include <string.h>
@@ -11,6 +12,7 @@
 #define PixelFormat32bppARGB 0x0026200A
 
 int GdipCreateBitmapFromScan0(int width, int height, int stride, int format, unsigned char *scan0, void **bitmap);
+int GdipDisposeImage(void *image);
 
 typedef struct node { struct node *next; void *key; unsigned char *px; int w, h; } node;
 typedef struct { void *hwnd; node *bmp; } dc;
@@ -67,6 +69,12 @@ int DeleteDC(void *hdc)
 	return 1;
 }
 
+int ReleaseDC(void *hwnd, void *hdc)
+{
+	free(hdc);
+	return 1;
+}
+
 int GetWindowRect(void *hwnd, int *rect)
 {
 	node *f = find(frames, hwnd);
@@ -86,6 +94,21 @@ void *CreateCompatibleBitmap(void *hdc, int w, int h)
 		return NULL;
 	b->key = gp;
 	return gp;
+}
+
+int DeleteObject(void *obj)
+{
+	for (node **p = &bitmaps; *p; p = &(*p)->next) {
+		node *b = *p;
+		if (b->key == obj) {
+			*p = b->next;
+			GdipDisposeImage(b->key);
+			free(b->px);
+			free(b);
+			return 1;
+		}
+	}
+	return 0;
 }
 
 void *SelectObject(void *hdc, void *obj)
