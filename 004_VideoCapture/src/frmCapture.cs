@@ -206,14 +206,16 @@ namespace VideoCapture
 			// Both scans leave a coordinate at 0 when every column or row they test is dark, so an
 			// all-black frame closes the form without writing a file.
 			if (newWidth == 0 || newHeight == 0) {
+				img.Dispose();
 				this.Close();
 				return;
 			} else {
-				Bitmap myNewImage = new Bitmap(newWidth, newHeight);
-				Graphics g = Graphics.FromImage(myNewImage);
-				g.DrawImage(img, new Rectangle(0, 0, newWidth, newHeight), new Rectangle(sP.X, sP.Y, newWidth, newHeight), GraphicsUnit.Pixel);
-				myNewImage.Save(CurVideosOutputPath, System.Drawing.Imaging.ImageFormat.Jpeg);
-				g.Dispose();
+				using (img)
+				using (Bitmap myNewImage = new Bitmap(newWidth, newHeight))
+				using (Graphics g = Graphics.FromImage(myNewImage)) {
+					g.DrawImage(img, new Rectangle(0, 0, newWidth, newHeight), new Rectangle(sP.X, sP.Y, newWidth, newHeight), GraphicsUnit.Pixel);
+					myNewImage.Save(CurVideosOutputPath, System.Drawing.Imaging.ImageFormat.Jpeg);
+				}
 				this.Close();
 			}
 		}
