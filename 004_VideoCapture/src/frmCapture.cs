@@ -167,7 +167,7 @@ namespace VideoCapture
 				this.btnCapture.PerformClick();
 				calTimes++;
 			}
-			else if(calTimes == 6)
+			if(calTimes == 6)
 				this.Close();
 		}
 		
