@@ -606,10 +606,11 @@ namespace ZALRELIN.Device.IOS.COM {
     }
 
     /// <summary>
-    /// Encodes the string as UTF-8 and hands the bytes to __CFStringMakeConstantString.
+    /// Encodes the string as UTF-8 with a terminating zero and hands the bytes to
+    /// __CFStringMakeConstantString.
     /// </summary>
     public static IntPtr StringToCFString(string value) {
-      byte[] bytes = Encoding.UTF8.GetBytes(value);
+      byte[] bytes = Encoding.UTF8.GetBytes(value + "\0");
       return __CFStringMakeConstantString(bytes);
     }
 
