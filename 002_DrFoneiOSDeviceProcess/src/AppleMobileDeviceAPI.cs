@@ -167,10 +167,9 @@ namespace ZALRELIN.Device.IOS.COM {
     [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMDeviceIsPaired")]
     private static extern int AMDeviceIsPaired32(IntPtr device);
     /// <summary>
-    /// No CallingConvention is given here, so this import uses the platform default rather than the
-    /// Cdecl used by the other imports.
+    /// Cdecl, like the other imports, to match the export.
     /// </summary>
-    [DllImport("WSiOSDevice.dll", EntryPoint = "AMDevicePair")]
+    [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMDevicePair")]
     private static extern int AMDevicePair32(IntPtr device);
     [DllImport("WSiOSDevice.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "AMDeviceValidatePairing")]
     private static extern int AMDeviceValidatePairing32(IntPtr device);
