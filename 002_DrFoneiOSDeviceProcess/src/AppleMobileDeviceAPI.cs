@@ -384,11 +384,12 @@ namespace ZALRELIN.Device.IOS.COM {
 
     /// <summary>
     /// Serialises the value as a property-list XML document and returns its inner XML, markup
-    /// included, rather than just the bare value. Returns an empty string when no XML data is
-    /// produced.
+    /// included, rather than just the bare value. Returns an empty string when the device has no
+    /// such value or no XML data is produced.
     /// </summary>
     public static string AMDeviceCopyStrValue(IntPtr device, string domain, string name) {
       IntPtr result = AMDeviceCopyValue(device, domain, name);
+      if (result == IntPtr.Zero) return string.Empty;
 
       IntPtr xml = CFLibrary.CFPropertyListCreateXMLData(IntPtr.Zero, result);
       if (xml == IntPtr.Zero) return string.Empty;
