@@ -458,8 +458,9 @@ namespace ZALRELIN.Device.IOS.COM {
     }
 
     /// <summary>
-    /// Reads one directory entry as a string. The buffer is set to null when the call fails or when
-    /// there is no entry, so a listing loop can stop on either a non-zero code or a null name.
+    /// Reads one directory entry, a UTF-8 name, as a string. The buffer is set to null when the call
+    /// fails or when there is no entry, so a listing loop can stop on either a non-zero code or a null
+    /// name.
     /// </summary>
     public static int AFCDirectoryRead(IntPtr conn, IntPtr dir, ref String buffer) {
       IntPtr ret = IntPtr.Zero;
@@ -468,7 +469,9 @@ namespace ZALRELIN.Device.IOS.COM {
       Int32 flag = AFCDirectoryRead(conn, dir, ref ret);
 
       if (flag == 0 && ret != IntPtr.Zero) {
-        buffer = Marshal.PtrToStringAnsi(ret);
+        int len = 0;
+        while (Marshal.ReadByte(ret, len) != 0) len++;
+        unsafe { buffer = Encoding.UTF8.GetString((byte*)ret, len); }
       }
       else
         buffer = null;
