@@ -392,6 +392,7 @@ namespace ZALRELIN.Device.IOS.COM {
       if (result == IntPtr.Zero) return string.Empty;
 
       IntPtr xml = CFLibrary.CFPropertyListCreateXMLData(IntPtr.Zero, result);
+      CFLibrary.CFRelease(result);
       if (xml == IntPtr.Zero) return string.Empty;
       Int32 len = CFLibrary.CFDataGetLength(xml);
       Byte[] buffer = new Byte[len];
@@ -402,6 +403,7 @@ namespace ZALRELIN.Device.IOS.COM {
           CFLibrary.CFDataGetBytes(xml, new CFRange(0, len), new IntPtr((void*)bytes));
         }
       }
+      CFLibrary.CFRelease(xml);
       string strXml;
 
       // Must run before Load. XML 1.0 rejects most control characters, and a single one would make
