@@ -2,6 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Xml;
 using GALTENEX.Serialization;
 using Microsoft.Win32;
@@ -134,6 +138,48 @@ public class MainProgramTests
 		GBoldLabel label = new GBoldLabel();
 		label.LabelText = "<b>abc";
 		Assert.Equal("<b>abc", label.Controls[0].Text);
+	}
+
+	[Fact]
+	public void DownloadWithoutALengthFetchesTheWholeFile()
+	{
+		byte[] body = new byte[100000];
+		new Random(1).NextBytes(body);
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		// 长度请求和下载各一次；回答不带 Content-Length，关连接表示结束
+		Thread server = new Thread(() =>
+		{
+			for (int i = 0; i < 2; i++)
+				using (TcpClient client = listener.AcceptTcpClient())
+				using (NetworkStream stream = client.GetStream())
+				{
+					StreamReader request = new StreamReader(stream);
+					while (request.ReadLine() != "")
+					{
+					}
+					byte[] head = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nConnection: close\r\n\r\n");
+					try
+					{
+						stream.Write(head, 0, head.Length);
+						stream.Write(body, 0, body.Length);
+					}
+					catch (IOException)
+					{
+					}
+				}
+			listener.Stop();
+		});
+		server.Start();
+		string file = Path.GetTempFileName();
+		bool done = false;
+		HttpDownload download = new HttpDownload();
+		download.DownloadComplete = () => done = true;
+		download.DownloadFile("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/fw.ipsw", file);
+		server.Join();
+		Assert.True(done);
+		Assert.Equal(body, File.ReadAllBytes(file));
+		File.Delete(file);
 	}
 
 	[Fact]
