@@ -287,6 +287,15 @@ public class PagesTests : IDisposable
 		return zip;
 	}
 
+	// ReadyPage 在授权检查之后这样进修复页；修复跑完进完成页
+	private FinishPage Repair(RepairDeviceInfo info, int seconds)
+	{
+		Nav<IMainPageNavigate>().ShowRepairPage(null);
+		Nav<IRepairPageNavigate>().ShowRepairPage(info);
+		Assert.NotNull(Shown(form, typeof(RepairingPage)));
+		return WaitForPage<FinishPage>(seconds);
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -299,11 +308,7 @@ public class PagesTests : IDisposable
 		info.ECID = 0x1A2B3C4D5E6F;
 		info.ProductType = "iPhone9,1";
 
-		// ReadyPage 在授权检查之后这样进修复页
-		Nav<IMainPageNavigate>().ShowRepairPage(null);
-		Nav<IRepairPageNavigate>().ShowRepairPage(info);
-		Assert.NotNull(Shown(form, typeof(RepairingPage)));
-		FinishPage finish = WaitForPage<FinishPage>(120);
+		FinishPage finish = Repair(info, 120);
 
 		Assert.Null(WithText(finish, ML.GetText("INF_Repair_Fail")));
 		Assert.Contains("ProductVersion=12.1.4", File.ReadAllText(deviceFile));
@@ -318,10 +323,7 @@ public class PagesTests : IDisposable
 		info.FirewarePath = Firmware("iPad5,3", "12.1.4");
 		info.ProductType = "iPhone9,1";
 
-		Nav<IMainPageNavigate>().ShowRepairPage(null);
-		Nav<IRepairPageNavigate>().ShowRepairPage(info);
-		Assert.NotNull(Shown(form, typeof(RepairingPage)));
-		FinishPage finish = WaitForPage<FinishPage>(60);
+		FinishPage finish = Repair(info, 60);
 
 		Assert.NotNull(WithText(finish, ML.GetText("INF_Repair_Fail")));
 		Assert.Contains("Mode=recovery", File.ReadAllText(deviceFile));
@@ -345,9 +347,7 @@ public class PagesTests : IDisposable
 		new FastZip().ExtractZip(info.FirewarePath, Path.Combine(Global.GetTempFolder(), "Repair"), null);
 		File.WriteAllText(info.FirewarePath, "not a firmware package");
 
-		Nav<IMainPageNavigate>().ShowRepairPage(null);
-		Nav<IRepairPageNavigate>().ShowRepairPage(info);
-		FinishPage finish = WaitForPage<FinishPage>(60);
+		FinishPage finish = Repair(info, 60);
 
 		Assert.NotNull(WithText(finish, ML.GetText("INF_Repair_Fail")));
 		Assert.Contains("Mode=recovery", File.ReadAllText(deviceFile));
