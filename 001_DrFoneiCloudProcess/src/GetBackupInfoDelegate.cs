@@ -34,17 +34,17 @@ namespace DrFone.iCloudProcess
             ICloudManager.Instance.GetDeviceAndBackupInfos();
             // Each device entry is copied field by field into an ICloud_BackupDeviceInfo, keeping
             // the manager's order.
-            List<ICloud_BackupDeviceInfo> infoOutpur = new List<ICloud_BackupDeviceInfo>();
-            foreach (ICloudBackupDeviceInfo item in ICloudManager.Instance.DeviceInfos)
+            List<ICloud_BackupDeviceInfo> deviceInfos = new List<ICloud_BackupDeviceInfo>();
+            foreach (ICloudBackupDeviceInfo device in ICloudManager.Instance.DeviceInfos)
             {
-                ICloud_BackupDeviceInfo temp = new ICloud_BackupDeviceInfo();
-                temp.backupCnt = item.backupCnt;
-                temp.deviceColor = item.deviceColor;
-                temp.deviceType = item.deviceType;
-                temp.lastBackupTime = item.lastBackupTime;
-                temp.totalSize = item.totalSize;
-                temp.udid = item.udid;
-                infoOutpur.Add(temp);
+                ICloud_BackupDeviceInfo deviceInfo = new ICloud_BackupDeviceInfo();
+                deviceInfo.backupCnt = device.backupCnt;
+                deviceInfo.deviceColor = device.deviceColor;
+                deviceInfo.deviceType = device.deviceType;
+                deviceInfo.lastBackupTime = device.lastBackupTime;
+                deviceInfo.totalSize = device.totalSize;
+                deviceInfo.udid = device.udid;
+                deviceInfos.Add(deviceInfo);
             }
             // The nesting is kept: if DeviceBackupInfos holds two lists with 3 and 1 backups,
             // infoList holds two lists with 3 and 1 Device_BackupInfo entries in the same order.
@@ -67,7 +67,7 @@ namespace DrFone.iCloudProcess
                 infoList.Add(infoLis2);
             }
 
-            GetICloudInfoSuccess getiCloudInfoSuccess = new GetICloudInfoSuccess(infoOutpur, infoList);
+            GetICloudInfoSuccess getiCloudInfoSuccess = new GetICloudInfoSuccess(deviceInfos, infoList);
 
             ResponeiCloudDataPackage dataPackage = new ResponeiCloudDataPackage();
             dataPackage.DataType = ResponeiCloudDataType.R_GetICloudInfoSuccess;
