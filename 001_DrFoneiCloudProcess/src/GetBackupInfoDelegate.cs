@@ -49,22 +49,22 @@ namespace DrFone.iCloudProcess
             // The nesting is kept: if DeviceBackupInfos holds two lists with 3 and 1 backups,
             // infoList holds two lists with 3 and 1 Device_BackupInfo entries in the same order.
             List<List<Device_BackupInfo>> infoList = new List<List<Device_BackupInfo>>();
-            foreach (List<DeviceBackupInfo > item in ICloudManager.Instance.DeviceBackupInfos)
+            foreach (List<DeviceBackupInfo > deviceBackups in ICloudManager.Instance.DeviceBackupInfos)
             {
-                List<Device_BackupInfo> infoLis2 = new List<Device_BackupInfo>();
-                foreach (DeviceBackupInfo item1 in item)
+                List<Device_BackupInfo> backups = new List<Device_BackupInfo>();
+                foreach (DeviceBackupInfo backup in deviceBackups)
                 {
                     Device_BackupInfo info  = new Device_BackupInfo();
 
-                    info.backupComplete = item1.backupComplete;
-                    info.backupID = item1.backupID;
-                    info.backupSize = item1.backupSize;
-                    info.backupTime = item1.backupTime;
-                    info.deviceName = item1.deviceName;
-                    info.systemVersion = item1.systemVersion;
-                    infoLis2.Add(info);
+                    info.backupComplete = backup.backupComplete;
+                    info.backupID = backup.backupID;
+                    info.backupSize = backup.backupSize;
+                    info.backupTime = backup.backupTime;
+                    info.deviceName = backup.deviceName;
+                    info.systemVersion = backup.systemVersion;
+                    backups.Add(info);
                 }
-                infoList.Add(infoLis2);
+                infoList.Add(backups);
             }
 
             GetICloudInfoSuccess getiCloudInfoSuccess = new GetICloudInfoSuccess(deviceInfos, infoList);
