@@ -550,21 +550,21 @@ namespace ZALRELIN.Device.IOS.COM {
     /// device yields nothing. Any type id not listed is treated as a string.
     /// </summary>
     public static CFType AMDeviceCopyCFTypeValue(IntPtr device, string domain, string name) {
-      IntPtr type = AMDeviceCopyValue(device, domain, name);
-      if (type != IntPtr.Zero) {
-        switch (CFLibrary.CFGetTypeID(type)) {
+      IntPtr valueRef = AMDeviceCopyValue(device, domain, name);
+      if (valueRef != IntPtr.Zero) {
+        switch (CFLibrary.CFGetTypeID(valueRef)) {
           case (Int32)CFType.Type.Array:
-            return new CFArray(type);
+            return new CFArray(valueRef);
           case (Int32)CFType.Type.Boolean:
-            return new CFBoolean(type);
+            return new CFBoolean(valueRef);
           case (Int32)CFType.Type.Data:
-            return new CFData(type);
+            return new CFData(valueRef);
           case (Int32)CFType.Type.Dictionary:
-            return new CFDictionary(type);
+            return new CFDictionary(valueRef);
           case (Int32)CFType.Type.Number:
-            return new CFNumber(type);
+            return new CFNumber(valueRef);
           default:
-            return new CFString(type);
+            return new CFString(valueRef);
         }
       }
       return null;
