@@ -465,19 +465,19 @@ namespace ZALRELIN.Device.IOS.COM {
     /// name.
     /// </summary>
     public static int AFCDirectoryRead(IntPtr conn, IntPtr dir, ref String buffer) {
-      IntPtr ret = IntPtr.Zero;
+      IntPtr dirent = IntPtr.Zero;
       // This calls the IntPtr overload below, not this method, because the third argument is a ref
       // IntPtr.
-      Int32 flag = AFCDirectoryRead(conn, dir, ref ret);
+      Int32 result = AFCDirectoryRead(conn, dir, ref dirent);
 
-      if (flag == 0 && ret != IntPtr.Zero) {
+      if (result == 0 && dirent != IntPtr.Zero) {
         int len = 0;
-        while (Marshal.ReadByte(ret, len) != 0) len++;
-        unsafe { buffer = Encoding.UTF8.GetString((byte*)ret, len); }
+        while (Marshal.ReadByte(dirent, len) != 0) len++;
+        unsafe { buffer = Encoding.UTF8.GetString((byte*)dirent, len); }
       }
       else
         buffer = null;
-      return flag;
+      return result;
     }
 
     
