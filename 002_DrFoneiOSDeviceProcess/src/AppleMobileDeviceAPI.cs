@@ -677,24 +677,24 @@ namespace ZALRELIN.Device.IOS.COM {
           Path.GetDirectoryName(dllPath), approotPath));
       }
        
-      string progFilesx86Path = Environment.GetEnvironmentVariable("CommonProgramFiles");
+      string commonFilesPath = Environment.GetEnvironmentVariable("CommonProgramFiles");
       // On a 64-bit system, if CommonProgramFiles is unset, this falls back to the x86 variable
       // and then to a fixed default folder.
-      if (Global.Is64Bit() && string.IsNullOrEmpty(progFilesx86Path)) {
-        progFilesx86Path = Environment.GetEnvironmentVariable("CommonProgramFiles(x86)") ?? @"C:\Program Files (x86)\Common Files";
+      if (Global.Is64Bit() && string.IsNullOrEmpty(commonFilesPath)) {
+        commonFilesPath = Environment.GetEnvironmentVariable("CommonProgramFiles(x86)") ?? @"C:\Program Files (x86)\Common Files";
       }
-      progFilesx86Path = Global.Path64BitReplace(progFilesx86Path);
+      commonFilesPath = Global.Path64BitReplace(commonFilesPath);
 
       // Only the folder is checked below, not the DLL itself. An existing Mobile Device Support
       // folder is enough for this branch.
-      dllPath = Path.Combine(progFilesx86Path, @"Apple\Mobile Device Support\iTunesMobileDevice.dll");
+      dllPath = Path.Combine(commonFilesPath, @"Apple\Mobile Device Support\iTunesMobileDevice.dll");
       // Used when the registry has no InstallDir, so that the second part of the result is never
       // empty in this branch.
       if (string.IsNullOrEmpty(approotPath))
-        approotPath = Path.Combine(progFilesx86Path, @"Apple\Apple Application Support");
-      string curdllPath = Path.GetDirectoryName(dllPath);
-      if (Directory.Exists(curdllPath)) {
-        return string.Format("{0};{1};", curdllPath, approotPath);
+        approotPath = Path.Combine(commonFilesPath, @"Apple\Apple Application Support");
+      string dllDirectory = Path.GetDirectoryName(dllPath);
+      if (Directory.Exists(dllDirectory)) {
+        return string.Format("{0};{1};", dllDirectory, approotPath);
       }
 
       // Last resort: a copy of the DLL placed next to the application.
