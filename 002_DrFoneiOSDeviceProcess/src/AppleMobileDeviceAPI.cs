@@ -329,8 +329,7 @@ namespace ZALRELIN.Device.IOS.COM {
       try {
         string strVersion = string.Empty;
         using (RegistryKey localKey = Registry.LocalMachine.OpenSubKey(striTunesRegPath)) {
-          string[] subKeyNames = localKey.GetSubKeyNames();
-          foreach (string subKeyName in subKeyNames) {
+          foreach (string subKeyName in localKey.GetSubKeyNames()) {
             using (RegistryKey subKey = localKey.OpenSubKey(subKeyName)) {
               string dispName = (string)subKey.GetValue("DisplayName");
               if (string.IsNullOrEmpty(dispName)) continue;
