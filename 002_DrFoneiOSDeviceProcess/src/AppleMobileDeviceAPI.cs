@@ -399,7 +399,7 @@ namespace ZALRELIN.Device.IOS.COM {
       // copy.
       unsafe {
         fixed (Byte* bytes = buffer) {
-          CFLibrary.CFDataGetBytes(xml, new CFRange(0, len), new IntPtr((void*)bytes));
+          CFLibrary.CFDataGetBytes(xml, new CFRange(0, len), new IntPtr(bytes));
         }
       }
       CFLibrary.CFRelease(xml);
