@@ -181,7 +181,7 @@ namespace Syromex.FixiOSDevice
             // 
             // ConnectedForm
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF((float)(96F), (float)(96F));
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.BackColor = System.Drawing.Color.White;
             this.ClientSize = new System.Drawing.Size(738, 328);
