@@ -120,7 +120,7 @@ namespace Syromex.FixiOSDevice
             this.btnTry.Size = new System.Drawing.Size(84, 32);
             this.btnTry.TabIndex = 9;
             this.btnTry.Text = "Try again";
-            this.btnTry.Click += new System.EventHandler(this.btnReg_Click);
+            this.btnTry.Click += new System.EventHandler(this.btnTry_Click);
             // 
             // cb_check
             // 
@@ -209,9 +209,9 @@ namespace Syromex.FixiOSDevice
             this.SkinName = "SkinForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "RepairForm";
-            this.LanguageChanged += new System.EventHandler(this.RepairIOSDeviceModelForm_LanguageChanged);
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.RepairIOSHintForm_FormClosed);
-            this.Shown += new System.EventHandler(this.RepairIOSDeviceModelForm_Shown);
+            this.LanguageChanged += new System.EventHandler(this.ConnectedForm_LanguageChanged);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ConnectedForm_FormClosed);
+            this.Shown += new System.EventHandler(this.ConnectedForm_Shown);
             ((System.ComponentModel.ISupportInitialize)(this.gImage2)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gImage1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gImage3)).EndInit();
@@ -229,24 +229,24 @@ namespace Syromex.FixiOSDevice
             btnTry.Text = ML.GetText("INF_OK"); 
         }
 
-        private void RepairIOSDeviceModelForm_LanguageChanged(object sender, EventArgs e)
+        private void ConnectedForm_LanguageChanged(object sender, EventArgs e)
         {
             this.Text = "";
         }
 
-        private void RepairIOSDeviceModelForm_Shown(object sender, EventArgs e)
+        private void ConnectedForm_Shown(object sender, EventArgs e)
         {
             this.Text = "";
         }
 
-        private void btnReg_Click(object sender, EventArgs e)
+        private void btnTry_Click(object sender, EventArgs e)
         {
             this.Close();
         }
 
 
 
-        private void RepairIOSHintForm_FormClosed(object sender, FormClosedEventArgs e)
+        private void ConnectedForm_FormClosed(object sender, FormClosedEventArgs e)
         { 
         }
 
