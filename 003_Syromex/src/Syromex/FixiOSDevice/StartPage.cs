@@ -70,8 +70,8 @@ namespace Syromex.FixiOSDevice
 			{
 				if (!CheckEnvironment.CheckiTunesVersion())
 				{
-					IDevicePageNavigate devicePageNavigate2 = (IDevicePageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IDevicePageNavigate));
-					devicePageNavigate2.ShowiTunesPage(null);
+					IDevicePageNavigate devicePageNavigate = (IDevicePageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IDevicePageNavigate));
+					devicePageNavigate.ShowiTunesPage(null);
 				}
 			}
 		}
