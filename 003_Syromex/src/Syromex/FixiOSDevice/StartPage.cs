@@ -84,7 +84,7 @@ namespace Syromex.FixiOSDevice
 		{
 		}
 
-		private void RepairIOSStartPage_LanguageChanged(object sender, EventArgs e)
+		private void StartPage_LanguageChanged(object sender, EventArgs e)
 		{
 			this.lblWarn3.Top = this.lblWarn2.Top + this.lblWarn2.Height + 8;
 			this.lblWarn4.Top = this.lblWarn3.Top + this.lblWarn3.Height + 8;
@@ -283,7 +283,7 @@ namespace Syromex.FixiOSDevice
 			base.GControls.Add(this.lblWarn5);
 			base.Name = "StartPage";
 			base.Size = new Size(1130, 625);
-			base.LanguageChanged += new EventHandler(this.RepairIOSStartPage_LanguageChanged);
+			base.LanguageChanged += new EventHandler(this.StartPage_LanguageChanged);
 			((ISupportInitialize)this.imgAdv).EndInit();
 			this.pnlRight.ResumeLayout(false);
 			((ISupportInitialize)this.gImage1).EndInit();
