@@ -9,12 +9,12 @@ namespace Syromex.FixiOSDevice
 {
     public partial class LockScreenForm : GHostForm
     {
-        private string currentPSN;
-        public LockScreenForm(string psn)
+        private string currentDeviceID;
+        public LockScreenForm(string deviceID)
         {
             InitializeComponent();
             SetimgFindiPhone();
-            this.currentPSN = psn;
+            this.currentDeviceID = deviceID;
             IOSDeviceManager.Instance.Connect -= new DeviceConnectEventHandler(OnDeviceConnected);
             IOSDeviceManager.Instance.Connect += new DeviceConnectEventHandler(OnDeviceConnected);
             this.Text = "";
