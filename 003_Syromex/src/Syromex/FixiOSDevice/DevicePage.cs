@@ -469,7 +469,7 @@ namespace Syromex.FixiOSDevice
 
         private void ChangeActivePage(GControl activePage , object param)
         {
-            var preNode = pcRepair.ActivePage;
+            var prevPage = pcRepair.ActivePage;
             if (pcRepair.ActivePage != null)
             {
                 try
@@ -488,7 +488,7 @@ namespace Syromex.FixiOSDevice
             {
                 try
                 {
-                    (pcRepair.ActivePage as IPage).OnPageEnter(preNode, param);
+                    (pcRepair.ActivePage as IPage).OnPageEnter(prevPage, param);
                     Trace.WriteLine("Enter Page: Repair_" + activePage.Name);
                 }
                 catch (System.Exception ex)
