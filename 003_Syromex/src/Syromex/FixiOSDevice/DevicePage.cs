@@ -115,11 +115,11 @@ namespace Syromex.FixiOSDevice
         {
             if (!service.Connected)
             {
-                throw new System.IO.IOException(("net_notconnected"));
+                throw new System.IO.IOException("net_notconnected");
             }
             if (service.SocketType != System.Net.Sockets.SocketType.Stream)
             {
-                throw new System.IO.IOException(("net_notstream"));
+                throw new System.IO.IOException("net_notstream");
             }
             this.service = service;
             switch (access)
@@ -153,12 +153,12 @@ namespace Syromex.FixiOSDevice
             }
             if (!CanRead)
             {
-                throw new InvalidOperationException(("net_writeonlystream"));
+                throw new InvalidOperationException("net_writeonlystream");
             }
             Service socket = service;
             if (socket == null)
             {
-                throw new System.IO.IOException(("net_io_readfailure" + " " + "net_io_connectionclosed"));
+                throw new System.IO.IOException("net_io_readfailure" + " " + "net_io_connectionclosed");
             }
             int length;
             try
@@ -167,7 +167,7 @@ namespace Syromex.FixiOSDevice
             }
             catch
             {
-                throw new System.IO.IOException(("net_io_readfailure"));
+                throw new System.IO.IOException("net_io_readfailure");
             }
             return length;
         }
@@ -188,12 +188,12 @@ namespace Syromex.FixiOSDevice
             }
             if (!CanWrite)
             {
-                throw new InvalidOperationException(("net_readonlystream"));
+                throw new InvalidOperationException("net_readonlystream");
             }
             Service socket = service;
             if (socket == null)
             {
-                throw new System.IO.IOException(("net_io_writefailure" + " " + "net_io_connectionclosed"));
+                throw new System.IO.IOException("net_io_writefailure" + " " + "net_io_connectionclosed");
             }
             try
             {
@@ -201,18 +201,18 @@ namespace Syromex.FixiOSDevice
             }
             catch
             {
-                throw new System.IO.IOException(("net_io_writefailure"));
+                throw new System.IO.IOException("net_io_writefailure");
             }
         }
 
         public override long Seek(long offset, System.IO.SeekOrigin origin)
         {
-            throw new NotSupportedException(("net_noseek"));
+            throw new NotSupportedException("net_noseek");
         }
 
         public override void SetLength(long value)
         {
-            throw new NotSupportedException(("net_noseek"));
+            throw new NotSupportedException("net_noseek");
         }
 
         public override void Close()
@@ -252,7 +252,7 @@ namespace Syromex.FixiOSDevice
         {
             get
             {
-                throw new NotSupportedException(("net_noseek"));
+                throw new NotSupportedException("net_noseek");
             }
         }
 
@@ -260,11 +260,11 @@ namespace Syromex.FixiOSDevice
         {
             get
             {
-                throw new NotSupportedException(("net_noseek"));
+                throw new NotSupportedException("net_noseek");
             }
             set
             {
-                throw new NotSupportedException(("net_noseek"));
+                throw new NotSupportedException("net_noseek");
             }
         }
 
