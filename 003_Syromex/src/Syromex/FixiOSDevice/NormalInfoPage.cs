@@ -123,7 +123,7 @@ namespace Syromex.FixiOSDevice
 			return string.Format("{0}, {1} week", year, week);
 		}
 
-        // 根据序列号转换到使用时间
+        // 根据序列号转换到年份
 		private string GetYearFromSerial(string serial, ref bool hasdouble)
 		{
 			serial = serial.ToLower();
