@@ -282,7 +282,7 @@ namespace Syromex.FixiOSDevice
             System.Drawing.Font ft;
             for (int i = 0; i <= strings.Count - 1; i++)
             {
-                s = (string)this.strings[i];
+                s = this.strings[i];
                 float size1 = (this.zoomBold ? this.Font.Size + 1 : this.Font.Size);
                 ft = s.Substring(s.Length - 1, 1) == "1"
                 ? new System.Drawing.Font(this.Font.FontFamily, size1, FontStyle.Bold)
@@ -359,7 +359,7 @@ namespace Syromex.FixiOSDevice
             {
                 for (int i = 0; i <= this.labels.Count - 1; i++)
                 {
-                    label = (WUL.Ctrls.GLabel)this.labels[i];
+                    label = this.labels[i];
                     this.AddLabel(label, left, 0);
 
                     left = left + label.Width - 7;
@@ -375,7 +375,7 @@ namespace Syromex.FixiOSDevice
             int maxWidth = this.Width - 4;
             for (int i = 0; i <= this.labels.Count - 1; i++)
             {
-                label = (WUL.Ctrls.GLabel)this.labels[i];
+                label = this.labels[i];
 
                 if (left + label.Width - 7 <= maxWidth && label.Text.IndexOf("<br>") == -1)
                 {
@@ -473,7 +473,7 @@ namespace Syromex.FixiOSDevice
                         int width = 0;
                         for (int i = 0; i <= this.labels.Count - 1; i++)
                         {
-                            label = (WUL.Ctrls.GLabel)this.labels[i];
+                            label = this.labels[i];
                             if ((int)label.Tag == i1)
                                 width += label.Width - 7;
                         }
@@ -482,7 +482,7 @@ namespace Syromex.FixiOSDevice
                             int span = (maxWidth - width) / 2;
                             for (int i = 0; i <= this.labels.Count - 1; i++)
                             {
-                                label = (WUL.Ctrls.GLabel)this.labels[i];
+                                label = this.labels[i];
                                 if ((int)label.Tag == i1)
                                     label.Left += span;
                             }
@@ -500,14 +500,14 @@ namespace Syromex.FixiOSDevice
                             span--;
                         for (int i = 0; i <= this.labels.Count - 1; i++)
                         {
-                            label = (WUL.Ctrls.GLabel)this.labels[i];
+                            label = this.labels[i];
                             label.Top += span;
                         }
                     }
                 }
             }
 
-            label = (WUL.Ctrls.GLabel)this.labels[this.labels.Count - 1];
+            label = this.labels[this.labels.Count - 1];
             endPoint = new Point(label.Left + label.Width, label.Top);
             itemHeight = label.Height;
 
