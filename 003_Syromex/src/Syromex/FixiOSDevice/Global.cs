@@ -15,7 +15,7 @@ namespace Syromex.FixiOSDevice
     class Global
     {
         public static Form MainForm { get; set; }
-        public const string DEVICE_UNKOWN = "N/A";
+        public const string DEVICE_UNKNOWN = "N/A";
 
         #region Customized Info
         public const string CONF_FILE_NAME = "conf.xml";
@@ -42,7 +42,7 @@ namespace Syromex.FixiOSDevice
         public static string ReplaceStringValue(string value)
         {
             if (string.IsNullOrEmpty(value))
-                return DEVICE_UNKOWN;
+                return DEVICE_UNKNOWN;
             else
                 return value;
         }
@@ -155,19 +155,19 @@ namespace Syromex.FixiOSDevice
         {
             get
             {
-                string admin = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
                 try
                 {
-                    admin = Path.Combine(admin, @"Syromex Dr.Fone for iOS\Firmware");
-                    SafeCreateDirectory(admin);
+                    folder = Path.Combine(folder, @"Syromex Dr.Fone for iOS\Firmware");
+                    SafeCreateDirectory(folder);
                 }
                 catch (Exception e)
                 {
                     Trace.WriteLine("FirmwarePackageFolder: " + e.Message);
                 }
 
-                return admin;
+                return folder;
             }
         }
 
@@ -194,13 +194,13 @@ namespace Syromex.FixiOSDevice
 
         public static int GetControlTextWidth(GControl ctrl, bool bold = false)
         {
-            Font fontSize;
+            Font font;
             if (bold)
-                fontSize = new System.Drawing.Font(ctrl.Font.FontFamily, ctrl.Font.Size, FontStyle.Bold);
+                font = new System.Drawing.Font(ctrl.Font.FontFamily, ctrl.Font.Size, FontStyle.Bold);
             else
-                fontSize = new Font(ctrl.Font.FontFamily, ctrl.Font.Size);
-            Size tsize = TextRenderer.MeasureText(ctrl.Text, fontSize);
-            fontSize.Dispose();
+                font = new Font(ctrl.Font.FontFamily, ctrl.Font.Size);
+            Size tsize = TextRenderer.MeasureText(ctrl.Text, font);
+            font.Dispose();
             return tsize.Width;
         }
 
@@ -488,12 +488,12 @@ namespace Syromex.FixiOSDevice
 
 		private string SHAFromFile(string fileName)
 		{
-			string utputStr = "";
+			string outputStr = "";
 			FileStream fsobj = null;
 			try
 			{
 				fsobj = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-				System.Security.Cryptography.SHA1CryptoServiceProvider autoGenerate = new System.Security.Cryptography.SHA1CryptoServiceProvider();
+				System.Security.Cryptography.SHA1CryptoServiceProvider sha1 = new System.Security.Cryptography.SHA1CryptoServiceProvider();
 				int bytesRead = 0;
 				int bufferSize = 1048576;
 				byte[] buffer = new byte[bufferSize];
@@ -507,13 +507,13 @@ namespace Syromex.FixiOSDevice
 						this.OnProcesssBarValue(progress);
 					}
 					bytesRead = fsobj.Read(buffer, 0, buffer.Length);
-					autoGenerate.TransformBlock(buffer, 0, bytesRead, outputBuffer, 0);
+					sha1.TransformBlock(buffer, 0, bytesRead, outputBuffer, 0);
 				}
 
 				bytesRead = fsobj.Read(buffer, 0, buffer.Length);
-				autoGenerate.TransformFinalBlock(buffer, 0, bytesRead);
-				utputStr = BitConverter.ToString(autoGenerate.Hash).Replace("-", "").ToUpper();
-				Trace.WriteLine("SHAFromFile_code:" + utputStr);
+				sha1.TransformFinalBlock(buffer, 0, bytesRead);
+				outputStr = BitConverter.ToString(sha1.Hash).Replace("-", "").ToUpper();
+				Trace.WriteLine("SHAFromFile_code:" + outputStr);
 			}
 			catch (Exception ex)
 			{
@@ -527,7 +527,7 @@ namespace Syromex.FixiOSDevice
 					fsobj.Dispose();
 				}
 			}
-			return utputStr;
+			return outputStr;
 		}
 	}
 }
