@@ -11,15 +11,15 @@ namespace Syromex.FixiOSDevice {
         /// <summary>
         /// 数据收集_普通
         /// </summary>
-        public static void DataCollectItemQueue(string Categoy, string Action) {
-            Tracker.Instance.TrackEvent(Categoy, Action);
+        public static void DataCollectItemQueue(string Category, string Action) {
+            Tracker.Instance.TrackEvent(Category, Action);
         }
 
         /// <summary>
         /// 数据收集_独立的数据收集
         /// </summary>
-        public static void DataCollectSingleItem(string Categoy, string Action, string Label = null) {
-            DataCollectParam para = new DataCollectParam(Categoy, Action, Label);
+        public static void DataCollectSingleItem(string Category, string Action, string Label = null) {
+            DataCollectParam para = new DataCollectParam(Category, Action, Label);
             ThreadPool.QueueUserWorkItem(dataCollectByThread, para);
         }
 
@@ -34,7 +34,7 @@ namespace Syromex.FixiOSDevice {
                 DataCollectParam para = o as DataCollectParam;
                 if (para != null)
                 {
-                    Tracker.Instance.TrackEvent(para.Categoy, para.Action, para.Label);
+                    Tracker.Instance.TrackEvent(para.Category, para.Action, para.Label);
                 }
             }
             catch
@@ -47,15 +47,15 @@ namespace Syromex.FixiOSDevice {
     /// exactly what the caller passed.
     /// </summary>
     class DataCollectParam {
-        private string categoy;
-        public DataCollectParam(string categoy, string action, string label) {
-            this.categoy = categoy;
+        private string category;
+        public DataCollectParam(string category, string action, string label) {
+            this.category = category;
             this.action = action;
             this.label = label;
         }
 
-        public string Categoy {
-            get { return categoy; }
+        public string Category {
+            get { return category; }
         }
         private string action;
         public string Action {
