@@ -87,13 +87,13 @@ namespace Syromex.FixiOSDevice
             }
         }
 
-        public static void OpenUrl(string strURL, bool bJumed =false)
+        public static void OpenUrl(string strURL, bool bJumped =false)
         {
             if (string.IsNullOrEmpty(strURL))
                 return;
 
             int nOpenMode = 0;
-            if (bJumed && CBSJumpType == CBSJumpType.Hide)
+            if (bJumped && CBSJumpType == CBSJumpType.Hide)
                 nOpenMode = 1;
 
             try
@@ -108,7 +108,7 @@ namespace Syromex.FixiOSDevice
             }
             catch (Exception ex)
             {
-                Trace.WriteLine("OpenUrl :" + ex.Message); ;
+                Trace.WriteLine("OpenUrl :" + ex.Message);
             }
         }
 
@@ -132,7 +132,7 @@ namespace Syromex.FixiOSDevice
             }
             catch (Exception ex)
             {
-                Trace.WriteLine("OpenUrl :" + ex.Message); ;
+                Trace.WriteLine("OpenUrl :" + ex.Message);
             }
         }
 
@@ -241,11 +241,11 @@ namespace Syromex.FixiOSDevice
                 return m_AID.Trim();
             }
         }
-        public static bool EnabelAD
+        public static bool EnableAD
         {
             get
             {
-                return m_EnabelAD;
+                return m_EnableAD;
             }
         }
         public static bool EnableUpdate
@@ -286,7 +286,7 @@ namespace Syromex.FixiOSDevice
         private static string m_HelpOnlinePage = string.Empty;
         private static string m_AID = string.Empty;
         private static string m_PID = string.Empty;
-        private static bool m_EnabelAD = true;
+        private static bool m_EnableAD = true;
         private static bool m_EnableUpdate = true;
         private static bool m_TipsEnable = true;
         private static bool m_EnableProductSuit = true;
@@ -315,7 +315,7 @@ namespace Syromex.FixiOSDevice
             m_HelpOnlinePage = StringInfo("HelpOnlinePage");
             m_AID = StringInfo("AID");
             m_PID = StringInfo("PID");
-            m_EnabelAD = BoolInfo("EnableAD");
+            m_EnableAD = BoolInfo("EnableAD");
             m_EnableUpdate = BoolInfo("EnableUpdate");
             m_TipsEnable = BoolInfo("TipsEnable");
             m_EnableProductSuit = BoolInfo("EnableProductSuit");
