@@ -4,7 +4,7 @@
  * methods first ask CustomizeClient.StringInfo or a page property for a configured URL, and build
  * a go.php link only when that value is null or empty. OpenCustomUrl maps a CustomizeUrlType to a
  * short code and picks one of two query shapes; for the tool types it swaps the customer id for a
- * value from ToolsPIDArray, chosen through GetFirstItem and GetToolPID. CheckUrlDefault reports
+ * value from ToolsPIDArray, chosen through GetLanguageRow and GetToolPID. CheckUrlDefault reports
  * whether the configured pages still equal the links GetPIDDefaultpage would build.
  */
 using System;
@@ -271,7 +271,7 @@ namespace Syromex.FixiOSDevice
         }
 
         /// <summary>
-        /// Rows follow GetFirstItem's language order: ENG, DEU, FRA, JPN, ITA, PTG, ESP, CHS, CHT,
+        /// Rows follow GetLanguageRow's language order: ENG, DEU, FRA, JPN, ITA, PTG, ESP, CHS, CHT,
         /// NLD. Columns follow GetToolPID's order of the five CUT_Tools types. Rows 7 and 8 repeat
         /// row 0. The table must stay ten by five, or the indexes those methods return go out of
         /// range.
@@ -290,44 +290,44 @@ namespace Syromex.FixiOSDevice
         /// Maps CustomizeClient.LanguageCode to a ToolsPIDArray row. Languages not listed, such as
         /// RUS or KOR, fall back to row 0, the same row as ENG.
         /// </summary>
-        static int GetFirstItem()
+        static int GetLanguageRow()
         {
-            int fItem = 0;
+            int row = 0;
             switch (CustomizeClient.LanguageCode)
             {
                 case LanguageCode.ENG:
-                    fItem = 0;
+                    row = 0;
                     break;
                 case LanguageCode.DEU:
-                    fItem = 1;
+                    row = 1;
                     break;
                 case LanguageCode.FRA:
-                    fItem = 2;
+                    row = 2;
                     break;
                 case LanguageCode.JPN:
-                    fItem = 3;
+                    row = 3;
                     break;
                 case LanguageCode.ITA:
-                    fItem = 4;
+                    row = 4;
                     break;
                 case LanguageCode.PTG:
-                    fItem = 5;
+                    row = 5;
                     break;
                 case LanguageCode.ESP:
-                    fItem = 6;
+                    row = 6;
                     break;
                 case LanguageCode.CHS:
-                    fItem = 7;
+                    row = 7;
                     break;
                 case LanguageCode.CHT:
-                    fItem = 8;
+                    row = 8;
                     break;
                 case LanguageCode.NLD:
-                    fItem = 9;
+                    row = 9;
                     break;
             }
 
-            return fItem;
+            return row;
         }
         /// <summary>
         /// Indexes ToolsPIDArray by language row and tool column and returns the number as text. A
@@ -336,35 +336,35 @@ namespace Syromex.FixiOSDevice
         /// </summary>
         static string GetToolPID(CustomizeUrlType customizeUrlType)
         {
-            int fItem = GetFirstItem();
-            int sItem = 0;
+            int row = GetLanguageRow();
+            int column = 0;
             switch (customizeUrlType)
             { 
                 case CustomizeUrlType.CUT_ToolsiPhoneDataRecover:
-                    sItem = 0;
+                    column = 0;
                     break;
                 case CustomizeUrlType.CUT_ToolsFixtoNormal:
-                    sItem = 1;
+                    column = 1;
                     break;
                 case CustomizeUrlType.CUT_ToolsDataResuce:
-                    sItem = 2;
+                    column = 2;
                     break;
                 case CustomizeUrlType.CUT_ToolsWhatsAppDataResuce:
-                    sItem = 3;
+                    column = 3;
                     break;
                 case CustomizeUrlType.CUT_ToolsAll:
-                    sItem = 4;
+                    column = 4;
                     break;
             }
 
-            return ToolsPIDArray[fItem,sItem].ToString();
+            return ToolsPIDArray[row,column].ToString();
         }
 
 
         /// <summary>
         /// Reports whether a configured value still matches its built default. CPT_PID compares the
         /// customer id with a fixed per-language id, taking the language from Global.GetCurLang
-        /// rather than from CustomizeClient.LanguageCode, which GetFirstItem uses. Every other page
+        /// rather than from CustomizeClient.LanguageCode, which GetLanguageRow uses. Every other page
         /// type compares the configured page with GetPIDDefaultpage.
         /// </summary>
         public static bool CheckUrlDefault(CustomizePageType customizePageType)
