@@ -1,7 +1,6 @@
 /*
  * Declares the folder open state and the icon size, each with a zero default.
  */
-using System.Diagnostics.CodeAnalysis;
 
 namespace Syromex.FixiOSDevice
 {
