@@ -24,13 +24,13 @@ public class MainProgramTests
 		list.Add(1L);
 		list.Add("two");
 		NSDictionary dic = new NSDictionary();
-		dic.Add("Count", (object)42L);
-		dic.Add("Ratio", (object)0.5);
-		dic.Add("Paired", (object)true);
-		dic.Add("Blob", (object)new byte[] { 0, 1, 254 });
-		dic.Add("When", (object)new DateTime(2019, 1, 2, 3, 4, 5, DateTimeKind.Utc));
-		dic.Add("Inner", (object)inner);
-		dic.Add("List", (object)list);
+		dic.Add("Count", 42L);
+		dic.Add("Ratio", 0.5);
+		dic.Add("Paired", true);
+		dic.Add("Blob", new byte[] { 0, 1, 254 });
+		dic.Add("When", new DateTime(2019, 1, 2, 3, 4, 5, DateTimeKind.Utc));
+		dic.Add("Inner", inner);
+		dic.Add("List", list);
 
 		string file = Path.GetTempFileName();
 		dic.Save(file);
