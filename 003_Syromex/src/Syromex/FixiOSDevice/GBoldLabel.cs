@@ -283,9 +283,9 @@ namespace Syromex.FixiOSDevice
             for (int i = 0; i <= strings.Count - 1; i++)
             {
                 s = this.strings[i];
-                float size1 = (this.zoomBold ? this.Font.Size + 1 : this.Font.Size);
+                float boldSize = (this.zoomBold ? this.Font.Size + 1 : this.Font.Size);
                 ft = s.Substring(s.Length - 1, 1) == "1"
-                ? new System.Drawing.Font(this.Font.FontFamily, size1, FontStyle.Bold)
+                ? new System.Drawing.Font(this.Font.FontFamily, boldSize, FontStyle.Bold)
                 : this.Font;
                 this.labels.Add(this.CreateLabel(s.Substring(0, s.Length - 2), ft));
             }
