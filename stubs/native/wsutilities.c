@@ -210,18 +210,18 @@ int ReadCustomizeBoolInfoW(const char *name, const char *language)
 	return e != NULL && (strcasecmp(e->value, "true") == 0 || strcmp(e->value, "1") == 0);
 }
 
-/* entorType: 0 language names, 1 setting names, 2 URL names (of the language, with <Default>'s) */
+/* enumeratorType: 0 language names, 1 setting names, 2 URL names (of the language, with <Default>'s) */
 typedef struct {
 	int type;
 	char *language;
 	int next;
 } Enumerator;
 
-void *CustomizeNameEnumeratorW(int entorType, const char *valueType, const char *language)
+void *CustomizeNameEnumeratorW(int enumeratorType, const char *valueType, const char *language)
 {
 	Enumerator *en = calloc(1, sizeof(Enumerator));
 	(void)valueType;
-	en->type = entorType;
+	en->type = enumeratorType;
 	en->language = strdup(language != NULL ? language : "");
 	return en;
 }

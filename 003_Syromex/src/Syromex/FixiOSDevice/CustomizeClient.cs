@@ -24,7 +24,7 @@ namespace Syromex.FixiOSDevice
             [MarshalAs(UnmanagedType.LPTStr)]string language);
 
         [DllImport("WSUtilities.dll", CharSet = CharSet.Unicode)]
-        private static extern IntPtr CustomizeNameEnumeratorW(int entorType, [MarshalAs(UnmanagedType.LPTStr)]string valueType,
+        private static extern IntPtr CustomizeNameEnumeratorW(int enumeratorType, [MarshalAs(UnmanagedType.LPTStr)]string valueType,
             [MarshalAs(UnmanagedType.LPTStr)]string language);
 
         [DllImport("WSUtilities.dll", CharSet = CharSet.Unicode)]
@@ -43,7 +43,7 @@ namespace Syromex.FixiOSDevice
             m_currentLang = defLanguageCode;
             if (bRes)
             {
-                LoadDefaultInfosInno(m_currentLang);
+                LoadDefaultInfos(m_currentLang);
             }
 
             return bRes;
@@ -301,7 +301,7 @@ namespace Syromex.FixiOSDevice
             URLName,			//Url name
         }
 
-        private static void LoadDefaultInfosInno(LanguageCode languageCode)
+        private static void LoadDefaultInfos(LanguageCode languageCode)
         {
             m_OrderPage = StringInfo("OrderPage");
             m_InstallJumpPage = StringInfo("InstallJumpPage");
@@ -329,7 +329,7 @@ namespace Syromex.FixiOSDevice
             if (languageCode != m_currentLang)
             {
                 m_currentLang = languageCode;
-                LoadDefaultInfosInno(m_currentLang);
+                LoadDefaultInfos(m_currentLang);
             }
         }
 
