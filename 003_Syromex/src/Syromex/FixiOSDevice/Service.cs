@@ -249,18 +249,18 @@ namespace Syromex.FixiOSDevice
 			int sent;
 			SocketError ecode;
 
-			int totalSended = 0;
+			int totalSent = 0;
 			int originalSize = buffer.Length;
 			do
 			{
-				sent = Send(buffer, totalSended, sendSize, SocketFlags.None, out ecode);
+				sent = Send(buffer, totalSent, sendSize, SocketFlags.None, out ecode);
 				if (ecode != SocketError.Success)
 				{
 					return false;
 				} 
-				totalSended += sent;
-				sendSize = Math.Min(buffer.Length - totalSended, sendSize);
-			} while (totalSended - originalSize != 0);
+				totalSent += sent;
+				sendSize = Math.Min(buffer.Length - totalSent, sendSize);
+			} while (totalSent - originalSize != 0);
 
 			return true;
 		}
@@ -278,32 +278,32 @@ namespace Syromex.FixiOSDevice
 
 			buffer = new byte[size];
 			int received = 0;
-			int expetedSize = size;
+			int expectedSize = size;
 
 			if (size > Service.SOCKET_SEND_RECV_SIZE)
 			{
-				expetedSize = Service.SOCKET_SEND_RECV_SIZE;
+				expectedSize = Service.SOCKET_SEND_RECV_SIZE;
 			}
 
 			int startPos = 0;
 			SocketError ecode;
 			while (true)
 			{
-				received = this.Receive(buffer, startPos, expetedSize, SocketFlags.None, out ecode);
+				received = this.Receive(buffer, startPos, expectedSize, SocketFlags.None, out ecode);
 				if (-1 == received || ecode != SocketError.Success)
 				{
 					return false;
 				}
 				size -= received;
 				startPos += received;
-				expetedSize = Math.Min(buffer.Length - startPos, expetedSize);
+				expectedSize = Math.Min(buffer.Length - startPos, expectedSize);
 				if (size == 0)
 				{
 					break;
 				}
-				if (size < expetedSize)
+				if (size < expectedSize)
 				{
-					expetedSize = size;
+					expectedSize = size;
 				}
 			}
 
@@ -421,7 +421,7 @@ namespace Syromex.FixiOSDevice
 			Dispose(false);
 		}
 
-		protected virtual void Dispose(bool dispossing)
+		protected virtual void Dispose(bool disposing)
 		{
 			if (!disposed)
 			{
