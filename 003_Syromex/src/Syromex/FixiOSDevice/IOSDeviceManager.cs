@@ -6,7 +6,7 @@
  * all. Restore-mode devices get their serial number and chip and board IDs filled from registry
  * key names and their model matched in Configs.Instance.SupportDevice. They are then raised
  * through Connect, and a system-recovery device holds back normal notifications while
- * hasRestoreModel is set.
+ * hasRestoreMode is set.
  */
 using JFixedDevice.Windows;
 using System;
@@ -52,7 +52,7 @@ namespace Syromex.FixiOSDevice
 		/// Set by DeviceRestoreNotificationCallback for a system-recovery device with a nonzero
 		/// product type. While true, DeviceNotificationCallback drops normal notifications.
 		/// </summary>
-		private bool hasRestoreModel;
+		private bool hasRestoreMode;
 
 		private IOSDeviceManager()
 		{
@@ -98,7 +98,7 @@ namespace Syromex.FixiOSDevice
 		{
 			lock (this)
 			{
-				hasRestoreModel = false;
+				hasRestoreMode = false;
 				// If StartUSBListen has already set isListening, no native subscription is made
 				// here.
 				if (!isListening)
@@ -133,7 +133,7 @@ namespace Syromex.FixiOSDevice
 		{
 			lock (this)
 			{
-				hasRestoreModel = false;
+				hasRestoreMode = false;
 				if (usbListener != null)
 				{
 					// Destroys the listener window before the native subscriptions are dropped. Each
@@ -189,12 +189,12 @@ namespace Syromex.FixiOSDevice
 			try
 			{
 				// Waits 3 × 400 ms = 1.2 s first, so a restore notification arriving meanwhile can
-				// set hasRestoreModel and suppress this event.
+				// set hasRestoreMode and suppress this event.
 				for (int i = 0; i < 3; i++)
 				{
 					Thread.Sleep(400);
 				}
-				if (hasRestoreModel)
+				if (hasRestoreMode)
 				{
 					return;
 				}
@@ -220,7 +220,7 @@ namespace Syromex.FixiOSDevice
 		{
 			// Each restore notification starts by clearing the suppression flag, so only the
 			// latest system-recovery device, while it is added, keeps normal notifications blocked.
-			hasRestoreModel = false;
+			hasRestoreMode = false;
 			int state = AppleMobileDeviceAPI.AMRestorableDeviceGetState(device);
 			int productId = AppleMobileDeviceAPI.AMRestorableDeviceGetProductID(device);
 			// Goes on only for the six listed product IDs or for state 3. Any other device in any
@@ -242,16 +242,16 @@ namespace Syromex.FixiOSDevice
 				// identifiers through the DFU handle.
 				if (productId == 4647 || productId == 4642)
 				{
-					IntPtr tmpDFUDev = AppleMobileDeviceAPI.AMRestorableDeviceGetDFUModeDevice(device);
+					IntPtr dfuDevice = AppleMobileDeviceAPI.AMRestorableDeviceGetDFUModeDevice(device);
 					action = ((type == 0) ? DeviceConnectAction.AddiTunesDFUDevice : DeviceConnectAction.RemoveiTunesDFUDevice);
-					deviceInfo.ECID = (long)AppleMobileDeviceAPI.AMDFUModeDeviceGetECID(tmpDFUDev);
-					deviceInfo.ChipID = AppleMobileDeviceAPI.AMDFUModeDeviceGetChipID(tmpDFUDev);
-					deviceInfo.ProductID = AppleMobileDeviceAPI.AMDFUModeDeviceGetProductType(tmpDFUDev);
-					deviceInfo.BoardID = AppleMobileDeviceAPI.AMDFUModeDeviceGetBoardID(tmpDFUDev);
+					deviceInfo.ECID = (long)AppleMobileDeviceAPI.AMDFUModeDeviceGetECID(dfuDevice);
+					deviceInfo.ChipID = AppleMobileDeviceAPI.AMDFUModeDeviceGetChipID(dfuDevice);
+					deviceInfo.ProductID = AppleMobileDeviceAPI.AMDFUModeDeviceGetProductType(dfuDevice);
+					deviceInfo.BoardID = AppleMobileDeviceAPI.AMDFUModeDeviceGetBoardID(dfuDevice);
 				}
 				else if (state == 3)
 				{
-					hasRestoreModel = (type == 0);
+					hasRestoreMode = (type == 0);
 					action = ((type == 0) ? DeviceConnectAction.AdSystemRecoveryDevice : DeviceConnectAction.RemoveSystemRecoveryDevice);
 					deviceInfo.ECID = AppleMobileDeviceAPI.AMRestorableDeviceGetECID(device);
 					deviceInfo.ProductID = AppleMobileDeviceAPI.AMRestorableDeviceGetProductType(device);
@@ -259,19 +259,19 @@ namespace Syromex.FixiOSDevice
 					// and normal notifications are not held back.
 					if (deviceInfo.ProductID == 0)
 					{
-						hasRestoreModel = false;
+						hasRestoreMode = false;
 						action = ((type == 0) ? DeviceConnectAction.MuxConnection : DeviceConnectAction.MuxDisconnect);
 					}
 				}
 				else
 				{
 					deviceInfo.HasRecovery = true;
-					IntPtr tmpRecDev = AppleMobileDeviceAPI.AMRestorableDeviceGetRecoveryModeDevice(device);
+					IntPtr recoveryDevice = AppleMobileDeviceAPI.AMRestorableDeviceGetRecoveryModeDevice(device);
 					action = ((type == 0) ? DeviceConnectAction.AddiTunesRestoreDevice : DeviceConnectAction.RemoveiTunesRestoreDevice);
-					deviceInfo.ECID = (long)AppleMobileDeviceAPI.AMRecoveryModeDeviceGetECID(tmpRecDev);
-					deviceInfo.ChipID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetChipID(tmpRecDev);
-					deviceInfo.ProductID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetProductType(tmpRecDev);
-					deviceInfo.BoardID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetBoardID(tmpRecDev);
+					deviceInfo.ECID = (long)AppleMobileDeviceAPI.AMRecoveryModeDeviceGetECID(recoveryDevice);
+					deviceInfo.ChipID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetChipID(recoveryDevice);
+					deviceInfo.ProductID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetProductType(recoveryDevice);
+					deviceInfo.BoardID = AppleMobileDeviceAPI.AMRecoveryModeDeviceGetBoardID(recoveryDevice);
 					// When all three identifiers read zero, the device is reported as a plain mux
 					// event instead of a restore device.
 					if (deviceInfo.ProductID == 0 && deviceInfo.ChipID == 0 && deviceInfo.BoardID == 0)
@@ -349,7 +349,6 @@ namespace Syromex.FixiOSDevice
 				classRegKey.Close();
 			}
 			regKey.Close();
-			return;
 		}
 
 
@@ -406,7 +405,6 @@ namespace Syromex.FixiOSDevice
 					}
 				}
 			}
-			return;
 		}
 
 		private unsafe void OnDeviceArrival(NativeMethods.DEV_BROADCAST_DEVICEINTERFACE* pDevInf, DeviceConnectAction action)
@@ -423,7 +421,7 @@ namespace Syromex.FixiOSDevice
 				case 0x8000:
 				case 0x8004:
 					NativeMethods.DEV_BROADCAST_HDR* hdr = (NativeMethods.DEV_BROADCAST_HDR*)LParam;
-					int HeadType = (*(hdr)).bch_devicetype;
+					int HeadType = hdr->bch_devicetype;
 					if (HeadType != 5) return;
 					break;
 
@@ -434,7 +432,7 @@ namespace Syromex.FixiOSDevice
 
 		public event DeviceConnectEventHandler Connect;
 
-		#region Public Propertys
+		#region Public Properties
 		public bool IsListening
 		{
 			get
@@ -458,14 +456,14 @@ namespace Syromex.FixiOSDevice
 		{
 			private IOSDeviceManager manager;
 
-			public USBListenWindow(IOSDeviceManager manag)
+			public USBListenWindow(IOSDeviceManager manager)
 			{
 				CreateParams cp = new CreateParams();
 				cp.ClassStyle = 0;
 				// A handle with default parameters gives a hidden window that can receive
 				// WM_DEVICECHANGE.
 				this.CreateHandle(cp);
-				manager = manag;
+				this.manager = manager;
 				// Registration covers every GUID in USBDEVINTERFACE_GUIDLIST. If it fails, the
 				// constructor throws, and StartUSBListen then leaves usbListener null.
 				if (!NativeMethods.RegisterDevicesNotify(new HandleRef(this, this.Handle), NativeMethods.USBDEVINTERFACE_GUIDLIST))
