@@ -28,9 +28,9 @@ namespace GALTENEX.Serialization
 			}
 		}
 
-		public NSDictionary(XmlElement Node)
+		public NSDictionary(XmlElement node)
 		{
-			LoadFromXml(Node);
+			LoadFromXml(node);
 		}
 
 		public static NSDictionary FromFile(string fileName)
@@ -83,11 +83,11 @@ namespace GALTENEX.Serialization
 			return new NSPropertyList(this).ToString();
 		}
 
-		private void LoadFromXml(XmlElement Node)
+		private void LoadFromXml(XmlElement node)
 		{
 			int count = 0;
 			string key = string.Empty;
-            foreach (XmlNode child in Node.ChildNodes)
+            foreach (XmlNode child in node.ChildNodes)
             {
                 XmlElement e = child as XmlElement;
                 if (e != null)
@@ -116,14 +116,14 @@ namespace GALTENEX.Serialization
             }			
         }
 
-		public void SaveToXml(XmlElement Node)
+		public void SaveToXml(XmlElement node)
 		{
 			foreach (KeyValuePair<string, object> item in this)
             {
-                XmlElement key = Node.OwnerDocument.CreateElement("key");
+                XmlElement key = node.OwnerDocument.CreateElement("key");
                 key.InnerText = item.Key.ToString();
-                Node.AppendChild(key);
-                NSPropertyList.ObjectToNode(Node, item.Value);
+                node.AppendChild(key);
+                NSPropertyList.ObjectToNode(node, item.Value);
             }			
         }
 

@@ -12,9 +12,9 @@ namespace ZALRELIN.Device.IOS.COM
 
         }
 
-        public CFIndex (IntPtr Index)
+        public CFIndex (IntPtr index)
         {
-            theIndex = Index;
+            theIndex = index;
         }
 
         public int ToInteger ()
@@ -22,9 +22,9 @@ namespace ZALRELIN.Device.IOS.COM
             return Marshal.ReadInt32 (theIndex);
         }
 
-        public static implicit operator CFIndex (IntPtr Index)
+        public static implicit operator CFIndex (IntPtr index)
         {
-            return new CFIndex (Index);
+            return new CFIndex (index);
         }
     }
 
