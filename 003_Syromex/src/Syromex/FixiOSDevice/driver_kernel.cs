@@ -37,5 +37,5 @@ namespace Syromex.FixiOSDevice
 
     public delegate void DeviceConnectEventHandler(object sender, DeviceConnectEventArgs e);
 
-    public delegate void DeviceConnectStateEventHandler(DeviceState trusted);
+    public delegate void DeviceConnectStateEventHandler(DeviceState state);
 }

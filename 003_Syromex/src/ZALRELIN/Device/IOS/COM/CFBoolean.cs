@@ -10,7 +10,7 @@ namespace ZALRELIN.Device.IOS.COM
     {
         public CFBoolean() { }
 
-        public CFBoolean(bool value) : base(value == true ? CFLibrary.kCFBooleanTrue : CFLibrary.kCFBooleanFalse) { }
+        public CFBoolean(bool value) : base(value ? CFLibrary.kCFBooleanTrue : CFLibrary.kCFBooleanFalse) { }
 
         public CFBoolean(IntPtr handle) : base(handle) { }
     }
