@@ -375,8 +375,7 @@ namespace Syromex.FixiOSDevice
 			{
 				XmlDocument document = plist.SaveAsPList();
 				document.Save(memoryStream);
-				byte[] buf = memoryStream.ToArray();
-				return this.NetSendBinary(buf);
+				return this.NetSendBinary(memoryStream.ToArray());
 			}
 		}
 

@@ -8,7 +8,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace ZALRELIN.Device.IOS.COM
 {
-    //Enum.
     public enum CFStringEncoding
     {
         UTF8 = 0x08000100
