@@ -79,17 +79,17 @@ public class MainProgramTests
 	public void DeviceInfoIniGivesBackTheFirmwareOfTheSamePhoneOnly()
 	{
 		RepairDeviceInfo saved = Firmware(0x1A2B);
-		saved.FirewarePath = "/firmware/iPhone9,1_12.1.4_Restore.ipsw";
+		saved.FirmwarePath = "/firmware/iPhone9,1_12.1.4_Restore.ipsw";
 		Global.SetiPhoneInfo(saved);
 
 		RepairDeviceInfo same = Firmware(0x1A2B);
 		Assert.True(Global.GetiPhoneInfo(ref same));
-		Assert.Equal(saved.FirewarePath, same.FirewarePath);
+		Assert.Equal(saved.FirmwarePath, same.FirmwarePath);
 
 		RepairDeviceInfo other = Firmware(0x1A2C);
-		other.FirewarePath = "stale";
+		other.FirmwarePath = "stale";
 		Assert.False(Global.GetiPhoneInfo(ref other));
-		Assert.Null(other.FirewarePath);
+		Assert.Null(other.FirmwarePath);
 
 		RepairDeviceInfo otherSha = Firmware(0x1A2B);
 		otherSha.SHACode = "0000";

@@ -303,7 +303,7 @@ public class PagesTests : IDisposable
 	{
 		File.WriteAllText(deviceFile, "Mode=recovery\n" + Phone.Replace("12.1.4", "10.3"));
 		RepairDeviceInfo info = new RepairDeviceInfo();
-		info.FirewarePath = Firmware("iPhone9,1", "12.1.4");
+		info.FirmwarePath = Firmware("iPhone9,1", "12.1.4");
 		info.KeepData = keepData;
 		info.ECID = 0x1A2B3C4D5E6F;
 		info.ProductType = "iPhone9,1";
@@ -312,7 +312,7 @@ public class PagesTests : IDisposable
 
 		Assert.Null(WithText(finish, ML.GetText("INF_Repair_Fail")));
 		Assert.Contains("ProductVersion=12.1.4", File.ReadAllText(deviceFile));
-		File.Delete(info.FirewarePath);
+		File.Delete(info.FirmwarePath);
 	}
 
 	[Fact]
@@ -320,14 +320,14 @@ public class PagesTests : IDisposable
 	{
 		File.WriteAllText(deviceFile, "Mode=recovery\n" + Phone);
 		RepairDeviceInfo info = new RepairDeviceInfo();
-		info.FirewarePath = Firmware("iPad5,3", "12.1.4");
+		info.FirmwarePath = Firmware("iPad5,3", "12.1.4");
 		info.ProductType = "iPhone9,1";
 
 		FinishPage finish = Repair(info, 60);
 
 		Assert.NotNull(WithText(finish, ML.GetText("INF_Repair_Fail")));
 		Assert.Contains("Mode=recovery", File.ReadAllText(deviceFile));
-		File.Delete(info.FirewarePath);
+		File.Delete(info.FirmwarePath);
 
 		// 重试成功：标题不再是失败
 		RepairDeviceResult retried = new RepairDeviceResult();
@@ -341,16 +341,16 @@ public class PagesTests : IDisposable
 	{
 		File.WriteAllText(deviceFile, "Mode=recovery\n" + Phone);
 		RepairDeviceInfo info = new RepairDeviceInfo();
-		info.FirewarePath = Firmware("iPhone9,1", "12.1.4");
+		info.FirmwarePath = Firmware("iPhone9,1", "12.1.4");
 		info.ProductType = "iPhone9,1";
 		// 上一次修复解开的固件还在临时文件夹里，这次的包坏了
-		new FastZip().ExtractZip(info.FirewarePath, Path.Combine(Global.GetTempFolder(), "Repair"), null);
-		File.WriteAllText(info.FirewarePath, "not a firmware package");
+		new FastZip().ExtractZip(info.FirmwarePath, Path.Combine(Global.GetTempFolder(), "Repair"), null);
+		File.WriteAllText(info.FirmwarePath, "not a firmware package");
 
 		FinishPage finish = Repair(info, 60);
 
 		Assert.NotNull(WithText(finish, ML.GetText("INF_Repair_Fail")));
 		Assert.Contains("Mode=recovery", File.ReadAllText(deviceFile));
-		File.Delete(info.FirewarePath);
+		File.Delete(info.FirmwarePath);
 	}
 }

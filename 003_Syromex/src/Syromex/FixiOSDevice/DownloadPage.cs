@@ -337,7 +337,7 @@ namespace Syromex.FixiOSDevice
                 this.lblSize.Text = "";
                 this.lblSpeed.Text = "0 kb/s";
             }));
-            httpDownload.DownloadFile(repairDeviceInfo.URL, repairDeviceInfo.FirewarePath);
+            httpDownload.DownloadFile(repairDeviceInfo.URL, repairDeviceInfo.FirmwarePath);
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace Syromex.FixiOSDevice
             repairDeviceInfo = (RepairDeviceInfo)param;
             this.pbDowning.Value = 0;
             this.lblPercent.Text = "0%";
-            repairDeviceInfo.FirewarePath = Path.Combine(Global.FirmwarePackageFolder, Path.GetFileName(repairDeviceInfo.URL));
+            repairDeviceInfo.FirmwarePath = Path.Combine(Global.FirmwarePackageFolder, Path.GetFileName(repairDeviceInfo.URL));
             
             imgDowning.Animated = true;
             imgProgressWait.Animated = true;

@@ -259,7 +259,7 @@ namespace Syromex.FixiOSDevice
             string sectionName = repairDeviceInfo.ProductType + "_" + version;
 
             initFile.IniWriteValue(sectionName, "shacode", repairDeviceInfo.SHACode);
-            initFile.IniWriteValue(sectionName, "ipswPath", repairDeviceInfo.FirewarePath);
+            initFile.IniWriteValue(sectionName, "ipswPath", repairDeviceInfo.FirmwarePath);
             string ecid = repairDeviceInfo.ECID.ToString("X").PadLeft(16, '0');
             initFile.IniWriteValue(sectionName, "ecid", ecid);
         }
@@ -270,7 +270,7 @@ namespace Syromex.FixiOSDevice
 
             IniFile initFile = new IniFile(configFile);
 
-            repairDeviceInfo.FirewarePath = null;
+            repairDeviceInfo.FirmwarePath = null;
             string version = repairDeviceInfo.IOSVersion.Replace(".", "");
             string sectionName = repairDeviceInfo.ProductType + "_" + version;
 
@@ -280,7 +280,7 @@ namespace Syromex.FixiOSDevice
             string ecid = repairDeviceInfo.ECID.ToString("X").PadLeft(16, '0');
             if (repairDeviceInfo.SHACode == shacode && xmlecid == ecid)
             {
-                repairDeviceInfo.FirewarePath = ipswPath;
+                repairDeviceInfo.FirmwarePath = ipswPath;
                 return true;
             }
 

@@ -61,7 +61,7 @@ namespace Syromex.FixiOSDevice
             this.repairDeviceInfo = new RepairDeviceInfo();
             this.repairDeviceInfo.DeviceName = repairDeviceInfo1.DeviceName;
             this.repairDeviceInfo.ECID = repairDeviceInfo1.ECID;
-            this.repairDeviceInfo.FirewarePath = repairDeviceInfo1.FirewarePath;
+            this.repairDeviceInfo.FirmwarePath = repairDeviceInfo1.FirmwarePath;
             this.repairDeviceInfo.IOSVersion = repairDeviceInfo1.IOSVersion;
             this.repairDeviceInfo.KeepData = repairDeviceInfo1.KeepData;
             this.repairDeviceInfo.Param = repairDeviceInfo1.Param;
@@ -208,7 +208,7 @@ namespace Syromex.FixiOSDevice
 
         
 
-        public string FirewarePath
+        public string FirmwarePath
         {
             get { return ipswPath; }
             set { ipswPath = value; }

@@ -58,7 +58,7 @@ namespace Syromex.FixiOSDevice
 			this.imgRepairing.Animated = true;
 			RepairIOSDevice repair = new RepairIOSDevice();
 			repair.Progress += new ProgressEventHandle(this.OnRepairProgress);
-			repair.BeginRepair(new AsyncCallback(this.OnRepairEnd), this.repairDeviceInfo.FirewarePath, this.repairDeviceInfo.KeepData, repair);
+			repair.BeginRepair(new AsyncCallback(this.OnRepairEnd), this.repairDeviceInfo.FirmwarePath, this.repairDeviceInfo.KeepData, repair);
 		}
 
 		public void OnPageLeave()

@@ -397,7 +397,7 @@ namespace Syromex.FixiOSDevice
                 this.repairDeviceInfo.SHACode = this.shaCode;
                 this.repairDeviceInfo.IOSVersion = cmbVersion.Text;
                 this.repairDeviceInfo.DeviceName = this.deviceName;
-                string path = this.repairDeviceInfo.FirewarePath;
+                string path = this.repairDeviceInfo.FirmwarePath;
                 if (!string.IsNullOrEmpty(path) && File.Exists(path))
                 {
                     long length = HttpDownload.GetDownloadLength(this.downloadURL);
@@ -497,7 +497,7 @@ namespace Syromex.FixiOSDevice
             this.repairDeviceInfo.SHACode = this.shaCode;
             this.repairDeviceInfo.IOSVersion = cmbVersion.Text;
             this.repairDeviceInfo.DeviceName = this.deviceName;
-            this.repairDeviceInfo.FirewarePath = patchFilePath;
+            this.repairDeviceInfo.FirmwarePath = patchFilePath;
             IMainPageNavigate mainNevigate = (IMainPageNavigate)FixiOSDeviceServiceProvider.Instance
                         .GetService(typeof(IMainPageNavigate));
             mainNevigate.ShowRepairPage(null);

@@ -92,7 +92,7 @@ namespace Syromex.FixiOSDevice
                     }
                     return;
                 }
-                repairDeviceInfo.FirewarePath = filePath;
+                repairDeviceInfo.FirmwarePath = filePath;
                 //进入Main界面
                 IMainPageNavigate mainNav = (IMainPageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IMainPageNavigate));
                 mainNav.ShowDevicePage(null);
@@ -118,7 +118,7 @@ namespace Syromex.FixiOSDevice
             repairDeviceInfo = new RepairDeviceInfo();
             repairDeviceInfo.DeviceName = deviceInfo.DeviceName;
             repairDeviceInfo.ECID = deviceInfo.ECID;
-            repairDeviceInfo.FirewarePath = deviceInfo.FirewarePath;
+            repairDeviceInfo.FirmwarePath = deviceInfo.FirmwarePath;
             repairDeviceInfo.IOSVersion = deviceInfo.IOSVersion;
             repairDeviceInfo.KeepData = deviceInfo.KeepData;
             repairDeviceInfo.Param = deviceInfo.Param;
@@ -133,7 +133,7 @@ namespace Syromex.FixiOSDevice
                 hashSHA.OnProcesssBarValue += new ProcesssBarValueHandle(OnProcesssBarValue);
                 hashSHA.OnProcesssCode += new ProcesssCodeHandle(OnProcesssCode);
             }
-            string firmware = repairDeviceInfo.FirewarePath;
+            string firmware = repairDeviceInfo.FirmwarePath;
             if (!File.Exists(firmware))
             {
                  hashSHA.GetSHAFromDir(firmware, repairDeviceInfo.URL, repairDeviceInfo.SHACode);
