@@ -190,8 +190,8 @@ namespace Syromex.FixiOSDevice
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "Syromex Dr.Fone for iOS";
             this.LanguageChanged += new System.EventHandler(RecoveryBrowsePathForm_LanguageChanged);
-            this.Load += new System.EventHandler(this.RecovertyBrowsePathForm_Load);
-            this.PreviewKeyDown += new PreviewKeyDownEventHandler(this.RecovertyBrowsePathForm_PreviewKeyDown);
+            this.Load += new System.EventHandler(this.RecoveryBrowsePathForm_Load);
+            this.PreviewKeyDown += new PreviewKeyDownEventHandler(this.RecoveryBrowsePathForm_PreviewKeyDown);
             this.ResumeLayout(false);
         }
 
@@ -227,7 +227,7 @@ namespace Syromex.FixiOSDevice
         }
 
         // 原始恢复路径
-        public string LastBackuPath { get; set; }
+        public string LastBackupPath { get; set; }
         // 选择到的固件路径
         public string FirmwarePath { get; set; }
 
@@ -389,22 +389,22 @@ namespace Syromex.FixiOSDevice
         /// </summary>
         private void LoadRecoveryPath()
         {
-            if (string.IsNullOrEmpty(LastBackuPath))
+            if (string.IsNullOrEmpty(LastBackupPath))
             {
                 return;
             }
             try
             {
                 int count = tvFolders.Nodes.Count;
-                if (LastBackuPath.Contains(DESKTOPPATH))
+                if (LastBackupPath.Contains(DESKTOPPATH))
                 {
                     for (int i = 3; i < count; i++)
                     {
                         GTreeNode node = tvFolders.Nodes[i];
                         string nodePath = (string)node.Tag;
-                        if (LastBackuPath.Contains(nodePath))
+                        if (LastBackupPath.Contains(nodePath))
                         {
-                            if (!MatchPath(node, LastBackuPath))
+                            if (!MatchPath(node, LastBackupPath))
                             {
                                 currNode = tvFolders.Nodes[0];
                             }
@@ -412,10 +412,10 @@ namespace Syromex.FixiOSDevice
                         }
                     }
                 }
-                else if (LastBackuPath.Contains(MYDOCUMENTPATH))
+                else if (LastBackupPath.Contains(MYDOCUMENTPATH))
                 {
                     GTreeNode node = tvFolders.Nodes[1];
-                    if (!MatchPath(node, LastBackuPath))
+                    if (!MatchPath(node, LastBackupPath))
                     {
                         currNode = tvFolders.Nodes[1];
                     }
@@ -429,9 +429,9 @@ namespace Syromex.FixiOSDevice
                         {
                             GTreeNode childNode = node.Nodes[i];
                             string nodePath = (string)childNode.Tag;
-                            if (LastBackuPath.Contains(nodePath))
+                            if (LastBackupPath.Contains(nodePath))
                             {
-                                if (MatchPath(childNode, LastBackuPath))
+                                if (MatchPath(childNode, LastBackupPath))
                                 {
                                     currNode = childNode;
                                 }
@@ -649,7 +649,7 @@ namespace Syromex.FixiOSDevice
             string currNodePath = currNode.Tag as string;
             if (currNodePath != null)
             {
-                ret = IsDeskeptOrDocuments(currNodePath);
+                ret = IsDesktopOrDocuments(currNodePath);
             }
             return ret;
         }
@@ -685,7 +685,7 @@ namespace Syromex.FixiOSDevice
             bool ret = true;
             try
             {
-                DirectoryInfo[] arr = dirInfo.GetDirectories();
+                dirInfo.GetDirectories();
                 ret = false;
             }
             catch (Exception)
@@ -703,8 +703,8 @@ namespace Syromex.FixiOSDevice
                 return freeSpace;
             }
             string rootPath = Path.GetPathRoot(path);
-            DriveInfo[] DF = DriveInfo.GetDrives();
-            foreach (DriveInfo drive in DF)
+            DriveInfo[] drives = DriveInfo.GetDrives();
+            foreach (DriveInfo drive in drives)
             {
                 if (drive.DriveType == DriveType.Fixed || drive.DriveType == DriveType.Removable)
                 {
@@ -731,9 +731,9 @@ namespace Syromex.FixiOSDevice
             return false;
         }
 
-        private string GetNewFolderName(string newFolerPath, int number)
+        private string GetNewFolderName(string newFolderPath, int number)
         {
-            string folderName = Path.GetFileName(newFolerPath);
+            string folderName = Path.GetFileName(newFolderPath);
             if (number > 1)
             {
                 folderName = folderName + " (" + number + ")";
@@ -741,7 +741,7 @@ namespace Syromex.FixiOSDevice
             bool isSame = false;
             try
             {
-                string[] strSet = Directory.GetDirectories(Path.GetDirectoryName(newFolerPath));
+                string[] strSet = Directory.GetDirectories(Path.GetDirectoryName(newFolderPath));
                 foreach (string str in strSet)
                 {
                     if (string.Compare(Path.GetFileName(str), folderName, true) == 0)
@@ -757,7 +757,7 @@ namespace Syromex.FixiOSDevice
             }
             if (isSame)
             {
-                return GetNewFolderName(newFolerPath, ++number);
+                return GetNewFolderName(newFolderPath, ++number);
             }
             return folderName;
         }
@@ -767,7 +767,7 @@ namespace Syromex.FixiOSDevice
         /// </summary>
         /// <param name="nodePath"></param>
         /// <returns></returns>
-        private bool IsDeskeptOrDocuments(string nodePath)
+        private bool IsDesktopOrDocuments(string nodePath)
         {
             bool ret = false;
             if (string.IsNullOrEmpty(nodePath))
@@ -927,27 +927,27 @@ namespace Syromex.FixiOSDevice
                 return;
             }
             string newFolderName = ML.GetText(infoNewFolder, "New Folder");
-            string newFolerPath = Path.Combine(currentPath, newFolderName);
-            newFolerPath = Path.Combine(currentPath, GetNewFolderName(newFolerPath, 1));
+            string newFolderPath = Path.Combine(currentPath, newFolderName);
+            newFolderPath = Path.Combine(currentPath, GetNewFolderName(newFolderPath, 1));
             //添加节点
             //树节点当前路径为桌面时，桌面属于默认节点中
             if (currentPath == DESKTOPPATH)
             {
-                newNode = new GTreeNode(Path.GetFileName(newFolerPath));
+                newNode = new GTreeNode(Path.GetFileName(newFolderPath));
                 this.tvFolders.Nodes.Add(newNode);
             }
             else
             {
                 currNode.Expand();
-                newNode = new GTreeNode(Path.GetFileName(newFolerPath));
+                newNode = new GTreeNode(Path.GetFileName(newFolderPath));
                 currNode.Nodes.Add(newNode);
             }
             newNode.ImageIndex = 7;
-            newNode.Tag = newFolerPath;
+            newNode.Tag = newFolderPath;
             //添加节点对应的目录
-            Directory.CreateDirectory(newFolerPath);
+            Directory.CreateDirectory(newFolderPath);
             newNode.IsSelected = true;
-            newNode.BeginEdit(Path.GetFileName(newFolerPath));
+            newNode.BeginEdit(Path.GetFileName(newFolderPath));
             currNode = newNode;
         }
         private bool repairedMode = false;
@@ -960,19 +960,19 @@ namespace Syromex.FixiOSDevice
         {
             base.WndProc(ref m);
             //如果为拨插USB，重新绑定磁盘树节点
-            if (m.Msg == 537)
+            if (m.Msg == 0x219)
             {
                 this.tvFolders.Nodes.Clear();
                 BuildFolderTreeRoot();
             }
         }
 
-        private void RecovertyBrowsePathForm_Load(object sender, EventArgs e)
+        private void RecoveryBrowsePathForm_Load(object sender, EventArgs e)
         {
             this.Text = "";
         }
 
-        private void RecovertyBrowsePathForm_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+        private void RecoveryBrowsePathForm_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
@@ -1013,7 +1013,7 @@ namespace Syromex.FixiOSDevice
             {
                 try
                 {
-                    string[] files = System.IO.Directory.GetFiles(LastBackuPath);
+                    string[] files = System.IO.Directory.GetFiles(LastBackupPath);
                     foreach (string file in files)
                     {
                         string extension = System.IO.Path.GetExtension(file);
@@ -1021,7 +1021,7 @@ namespace Syromex.FixiOSDevice
                             (!string.IsNullOrEmpty(extension) && extension.ToLower() == ".zip"))
                         {
                             btnStartScan.Enabled = true;
-                            FirmwarePath = this.LastBackuPath;
+                            FirmwarePath = this.LastBackupPath;
                         }
                     }
                 }

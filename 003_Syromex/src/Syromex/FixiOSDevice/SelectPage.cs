@@ -479,7 +479,7 @@ namespace Syromex.FixiOSDevice
         {
             string patchFilePath = "";
             RecoveryBrowsePathForm browsePathForm = new RecoveryBrowsePathForm();
-            browsePathForm.LastBackuPath = Global.FirmwarePackageFolder;
+            browsePathForm.LastBackupPath = Global.FirmwarePackageFolder;
             browsePathForm.SetRecoveryModel(true);
             if (browsePathForm.ShowDialog(Global.MainForm) == DialogResult.OK)
             {
