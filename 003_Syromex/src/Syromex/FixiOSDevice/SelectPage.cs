@@ -102,7 +102,7 @@ namespace Syromex.FixiOSDevice
 
                 }
             }
-            this.ChecAllCmbBox();
+            this.CheckAllCmbBox();
             BtnDown.Focus();
         }
 
@@ -113,7 +113,7 @@ namespace Syromex.FixiOSDevice
                 if (string.Compare(cmb.Items[j].ToString(), findValue, true) == 0)
                 {
                     cmb.SelectedIndex = j;
-                    break; ;
+                    break;
                 }
             }
         }
@@ -202,7 +202,7 @@ namespace Syromex.FixiOSDevice
         {
             this.cmbVersion.Text = "";
             this.cmbVersion.SelectedIndex = -1;
-            ChecAllCmbBox();
+            CheckAllCmbBox();
             this.deviceInfo = null;
             this.currentDevice = null;
             IOSDeviceManager.Instance.Connect -= OnDeviceConnected;
@@ -270,7 +270,7 @@ namespace Syromex.FixiOSDevice
                 }
             }
             cmbSupport.Focus();
-            ChecAllCmbBox();
+            CheckAllCmbBox();
         }
 
         private void cmbSupport_SelectedIndexChanged(object sender, EventArgs e)
@@ -299,18 +299,18 @@ namespace Syromex.FixiOSDevice
                 }
             }
             cmbModel.Focus();
-            ChecAllCmbBox();
+            CheckAllCmbBox();
         }
 
         private void cmbModel_SelectedIndexChanged(object sender, EventArgs e)
         {
             string DisplayName = this.cmbSupport.Text;
-            string maode = this.cmbModel.Text;
+            string model = this.cmbModel.Text;
             this.shaCode = string.Empty;
             DeviceTypeMap[] devices = Configs.Instance.SupportDevice;
             foreach (DeviceTypeMap map in devices)
             {
-                if (map.DisplayName == DisplayName && map.Model == maode)
+                if (map.DisplayName == DisplayName && map.Model == model)
                 {
                     if (!(map.NewIOSVersion == null && map.VeList != null))
                     {
@@ -356,7 +356,7 @@ namespace Syromex.FixiOSDevice
                 cmbVersion.SelectedIndex = 0;
             }
             this.cmbModel.Focus();
-            ChecAllCmbBox();
+            CheckAllCmbBox();
         }
 
         private void AddComboBoxItem(GComboBox cmb, string findValue)
@@ -376,7 +376,7 @@ namespace Syromex.FixiOSDevice
             } 
         }
 
-        private void ChecAllCmbBox()
+        private void CheckAllCmbBox()
         {
             this.BtnDown.Enabled =
                 !string.IsNullOrEmpty(this.cmbSupport.Text) &&
@@ -421,9 +421,9 @@ namespace Syromex.FixiOSDevice
             Trace.WriteLine("BtnDown_Click: Model_" + cmbModel.Text);
             Trace.WriteLine("BtnDown_Click: downloadURL_" + this.downloadURL);
 
-            IMainPageNavigate mainNevigate = (IMainPageNavigate)FixiOSDeviceServiceProvider.Instance
+            IMainPageNavigate mainNavigate = (IMainPageNavigate)FixiOSDeviceServiceProvider.Instance
                                         .GetService(typeof(IMainPageNavigate));
-            mainNevigate.ShowRepairPage(null);
+            mainNavigate.ShowRepairPage(null);
 
             if (this.repairDeviceInfo == null)
             {
@@ -498,9 +498,9 @@ namespace Syromex.FixiOSDevice
             this.repairDeviceInfo.IOSVersion = cmbVersion.Text;
             this.repairDeviceInfo.DeviceName = this.deviceName;
             this.repairDeviceInfo.FirmwarePath = patchFilePath;
-            IMainPageNavigate mainNevigate = (IMainPageNavigate)FixiOSDeviceServiceProvider.Instance
+            IMainPageNavigate mainNavigate = (IMainPageNavigate)FixiOSDeviceServiceProvider.Instance
                         .GetService(typeof(IMainPageNavigate));
-            mainNevigate.ShowRepairPage(null);
+            mainNavigate.ShowRepairPage(null);
             IRepairPageNavigate repair = (IRepairPageNavigate)FixiOSDeviceServiceProvider.Instance
                                    .GetService(typeof(IRepairPageNavigate));
             repair.ShowVerifyPage(this.repairDeviceInfo);
