@@ -35,8 +35,8 @@ namespace Syromex.FixiOSDevice
         private GLabel lblSize;
         private GLabel lblSpeed;
 
-        private const string GifDonwing = @"Skin\Default\GIF\DownFirmware.gif";
-        private System.Timers.Timer inspectorBackupTime = new System.Timers.Timer();
+        private const string GifDownloading = @"Skin\Default\GIF\DownFirmware.gif";
+        private System.Timers.Timer speedTimer = new System.Timers.Timer();
 
         private RepairDeviceInfo repairDeviceInfo;
 
@@ -224,19 +224,19 @@ namespace Syromex.FixiOSDevice
             httpDownload.DownloadComplete += DownloadComplete;
             httpDownload.DownloadFail += DownloadFail;
 
-            imgDowning.ImageLocation = Path.Combine(Global.AppPath, GifDonwing);
+            imgDowning.ImageLocation = Path.Combine(Global.AppPath, GifDownloading);
             imgDowning.Animated = false;
 
-            inspectorBackupTime.Interval = 1000f;
-            inspectorBackupTime.Elapsed -= InspectorBackupTime_Elapsed;
-            inspectorBackupTime.Elapsed += InspectorBackupTime_Elapsed;
+            speedTimer.Interval = 1000f;
+            speedTimer.Elapsed -= SpeedTimer_Elapsed;
+            speedTimer.Elapsed += SpeedTimer_Elapsed;
         }
 
         public void StopDownload()
         {
             httpDownload.Stop();
 
-            inspectorBackupTime.Stop();
+            speedTimer.Stop();
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Syromex.FixiOSDevice
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void InspectorBackupTime_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        void SpeedTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             if (httpDownload != null)
                 SafeInvoke(new MethodInvoker(() => lblSpeed.Text = string.Format("{0}/s", httpDownload.Speed())));
@@ -263,7 +263,7 @@ namespace Syromex.FixiOSDevice
 
             DCSystemBehavior.DataCollectItem(DCSystemBehavior.SystemBehavior.DownloadFirmwareSuccess, null);
 
-            inspectorBackupTime.Stop();
+            speedTimer.Stop();
             IMainPageNavigate mainpageservice = (IMainPageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IMainPageNavigate));
             mainpageservice.ShowRepairPage(null);
 
@@ -301,13 +301,13 @@ namespace Syromex.FixiOSDevice
             {
                 DCSystemBehavior.DataCollectItem(DCSystemBehavior.SystemBehavior.DownloadFirmwareFail, null);
 
-                inspectorBackupTime.Stop();
+                speedTimer.Stop();
                 string downTips = ML.GetText("INF_DownFirmwarekError", "下载固件包失败？");
                 DialogResult result = MsgBox.Show(downTips, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, ML.GetText("INF_ReDownload"), "", "");
                 if (result == DialogResult.OK)
                 {
                     ThreadPool.QueueUserWorkItem(DownloadFile);
-                    inspectorBackupTime.Start();
+                    speedTimer.Start();
                 }
                 else
                 {
@@ -363,7 +363,7 @@ namespace Syromex.FixiOSDevice
             {
                 //获取并下载固件包
                 ThreadPool.QueueUserWorkItem(DownloadFile);
-                inspectorBackupTime.Start();
+                speedTimer.Start();
             }
             catch (Exception)
             { }
@@ -380,7 +380,7 @@ namespace Syromex.FixiOSDevice
             {
                 httpDownload.Stop();
             }
-            inspectorBackupTime.Stop();
+            speedTimer.Stop();
         }
 
         public void OnAfterEnter()
@@ -395,18 +395,18 @@ namespace Syromex.FixiOSDevice
         /// <param name="e"></param>
         private void btnStop_Click(object sender, EventArgs e)
         {
-            inspectorBackupTime.Stop();
+            speedTimer.Stop();
             httpDownload.Pause();
             string downTips = ML.GetText("INF_StopFirmware", "是否停止下载固件包？");
             DialogResult result = MsgBox.Show(downTips, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, ML.GetText("INF_Stop"), "", "");
             if (result != DialogResult.OK)
             {
                 httpDownload.Resume();
-                inspectorBackupTime.Start();
+                speedTimer.Start();
                 return;
             }
             httpDownload.Stop();
-            inspectorBackupTime.Stop();
+            speedTimer.Stop();
 
             //返回设备连接页面
             IMainPageNavigate mainpageservice = (IMainPageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IMainPageNavigate));
@@ -419,8 +419,8 @@ namespace Syromex.FixiOSDevice
             //获取设备信息
             if (EnumUSBDeviceInfo.GetAppleDeviceCountByEnumUSB() == 0)
             {
-                IDevicePageNavigate unkown = (IDevicePageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IDevicePageNavigate));
-                unkown.ShowUnkownPage(null);
+                IDevicePageNavigate unknown = (IDevicePageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IDevicePageNavigate));
+                unknown.ShowUnkownPage(null);
                 return;
             }
 
@@ -428,8 +428,8 @@ namespace Syromex.FixiOSDevice
             string sECID = repairDeviceInfo.ECID.ToString("X").PadLeft(16, '0');
             if (!string.IsNullOrEmpty(sECID) && EnumUSBDeviceInfo.GetAppleDeviceByEnumUSB(sECID, repairDeviceInfo.UniqueDeviceID, ref pid) == false)
             {
-                IDevicePageNavigate unkown = (IDevicePageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IDevicePageNavigate));
-                unkown.ShowUnkownPage(null);
+                IDevicePageNavigate unknown = (IDevicePageNavigate)FixiOSDeviceServiceProvider.Instance.GetService(typeof(IDevicePageNavigate));
+                unknown.ShowUnkownPage(null);
                 return;
             }
 
