@@ -26,14 +26,13 @@ namespace Syromex.FixiOSDevice
             get { return downloading; }
         }
         bool downloading;
-        long readlengthSec = 0;
+        long readLengthSec = 0;
 
         public HttpDownload() { }
 
         public string Speed()
         {
-            string str = Global.GetFileSizeStr(Interlocked.Exchange(ref readlengthSec, 0));
-            return str;
+            return Global.GetFileSizeStr(Interlocked.Exchange(ref readLengthSec, 0));
         }
 
         public void Pause()
@@ -95,7 +94,7 @@ namespace Syromex.FixiOSDevice
                     DownloadFail();
                 return;
             }
-            readlengthSec = 0;
+            readLengthSec = 0;
 
             long readLength = 0;
             long fileLength = 0;
@@ -130,8 +129,8 @@ namespace Syromex.FixiOSDevice
 
                 httpStream = myRequest.GetResponse().GetResponseStream();
                 byte[] buff = new byte[BUFFER_SIZE];
-                int len1 = httpStream.Read(buff, 0, BUFFER_SIZE);
-                while (len1 > 0)
+                int len = httpStream.Read(buff, 0, BUFFER_SIZE);
+                while (len > 0)
                 {
                     if (stopDownload)
                     {
@@ -140,11 +139,11 @@ namespace Syromex.FixiOSDevice
                     }
                     if (!pauseDownload)
                     {
-                        Interlocked.Add(ref readlengthSec, len1);
-                        readLength += len1;
-                        fileStream.Write(buff, 0, len1);
+                        Interlocked.Add(ref readLengthSec, len);
+                        readLength += len;
+                        fileStream.Write(buff, 0, len);
 
-                        len1 = httpStream.Read(buff, 0, BUFFER_SIZE);
+                        len = httpStream.Read(buff, 0, BUFFER_SIZE);
 
                         if (DownloadProgress != null)
                             DownloadProgress(readLength, length);
@@ -194,7 +193,7 @@ namespace Syromex.FixiOSDevice
             try
             {
                 string url = (string)obj;    
-                string filePath = (Path.GetTempPath() + Global.CONF_FILE_NAME);
+                string filePath = Path.GetTempPath() + Global.CONF_FILE_NAME;
                 if (File.Exists(filePath))
                 {
                     File.Delete(filePath);
