@@ -29,14 +29,14 @@ namespace Syromex.FixiOSDevice
             repairDeviceInfo = deviceinfo;
             IOSDeviceManager.Instance.Connect -= new DeviceConnectEventHandler(OnDeviceConnected);
             IOSDeviceManager.Instance.Connect += new DeviceConnectEventHandler(OnDeviceConnected);
-            gEditDelete.KeyPress += new KeyPressEventHandler(gEdit1_KeyPress);
+            gEditDelete.KeyPress += new KeyPressEventHandler(gEditDelete_KeyPress);
             gEditDelete.Focus();
             this.Text = string.Empty;
             this.btnOK.Text = ML.GetText("INF_Yes");
             this.btnCancel.Text = ML.GetText("INF_Cancel");
         }
 
-        private void gEdit1_KeyPress(object sender, KeyPressEventArgs e)
+        private void gEditDelete_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (gEditDelete.Text.Length >= 20 && !char.IsControl(e.KeyChar))
             {
@@ -110,7 +110,7 @@ namespace Syromex.FixiOSDevice
         {
             this.DialogResult = DialogResult.Cancel;
         }
-        private void PrivateEraserUnRecoveredForm_FormClosed(object sender, FormClosedEventArgs e)
+        private void ConfirmForm_FormClosed(object sender, FormClosedEventArgs e)
         {
             IOSDeviceManager.Instance.Connect -= new DeviceConnectEventHandler(OnDeviceConnected);
         }
@@ -231,7 +231,7 @@ namespace Syromex.FixiOSDevice
             this.SkinName = "SkinForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Trial Hint";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.PrivateEraserUnRecoveredForm_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ConfirmForm_FormClosed);
             ((System.ComponentModel.ISupportInitialize)(this.gImage1)).EndInit();
             this.ResumeLayout(false);
 
