@@ -61,7 +61,7 @@ namespace Syromex.FixiOSDevice
             {
                 try
                 {
-                    ((Object)this.pcRepair.ActivePage as IPage).OnPageLeave();
+                    (this.pcRepair.ActivePage as IPage).OnPageLeave();
                     Trace.WriteLine("Leave Page:  Repair_" + this.pcRepair.ActivePage.Name);
                 }
                 catch (System.Exception ex)
@@ -76,7 +76,7 @@ namespace Syromex.FixiOSDevice
             {
                 try
                 {
-                    ((Object)this.pcRepair.ActivePage as IPage).OnPageEnter(null, param);
+                    (this.pcRepair.ActivePage as IPage).OnPageEnter(null, param);
                     Trace.WriteLine("Enter Page: Repair_" + activePage.Name);
                 }
                 catch (System.Exception ex)
