@@ -12,7 +12,6 @@ namespace Syromex.FixiOSDevice
 		private const int ProgressMax = 1000;
 
 		private RepairHandle asyncRepair;
-		private ProgressEventHandle aq;
 
 		private long deviceBackupTime = -1;
 		private volatile RepairStatus status;
@@ -24,33 +23,7 @@ namespace Syromex.FixiOSDevice
 
 		private delegate RepairResult RepairHandle();
 
-		public event ProgressEventHandle Progress
-		{
-			add
-			{
-				ProgressEventHandle ProgressEventHandle;
-				ProgressEventHandle progress = aq;
-				do
-				{
-					ProgressEventHandle = progress;
-					ProgressEventHandle value2 = (ProgressEventHandle)Delegate.Combine(ProgressEventHandle, value);
-					progress = System.Threading.Interlocked.CompareExchange<ProgressEventHandle>(ref aq, value2, ProgressEventHandle);
-				}
-				while ((object)progress != (object)ProgressEventHandle);
-			}
-			remove
-			{
-				ProgressEventHandle ProgressEventHandle;
-				ProgressEventHandle progress = aq;
-				do
-				{
-					ProgressEventHandle = progress;
-					ProgressEventHandle value2 = (ProgressEventHandle)Delegate.Remove(ProgressEventHandle, value);
-					progress = System.Threading.Interlocked.CompareExchange<ProgressEventHandle>(ref aq, value2, ProgressEventHandle);
-				}
-				while ((object)progress != (object)ProgressEventHandle);
-			}
-		}
+		public event ProgressEventHandle Progress;
 		public string ErrorValue { get; internal set; }
 		#region  public methods
 
@@ -319,7 +292,7 @@ namespace Syromex.FixiOSDevice
 				return;
 			ProgressEventArgs e = new ProgressEventArgs(RepairIOSDevice.ProgressMax, position);
 
-			ProgressEventHandle progress = aq;
+			ProgressEventHandle progress = Progress;
 			if (progress != null)
 			{
 				progress(this, e);
