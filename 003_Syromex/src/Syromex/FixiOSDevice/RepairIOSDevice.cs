@@ -27,13 +27,13 @@ namespace Syromex.FixiOSDevice
 		public string ErrorValue { get; internal set; }
 		#region  public methods
 
-		public IAsyncResult BeginRepair(AsyncCallback callback, string ipswpath, bool keepdata, object @object)
+		public IAsyncResult BeginRepair(AsyncCallback callback, string ipswpath, bool keepdata, object state)
 		{
 			this.keepdata = keepdata;
 			ipswFilePath = ipswpath;
 			deviceBackupTime = -1;
 			asyncRepair = new RepairHandle(Repair);
-			return asyncRepair.BeginInvoke(callback, @object);
+			return asyncRepair.BeginInvoke(callback, state);
 		}
 
 		public RepairResult EndRepair(IAsyncResult result)
@@ -90,7 +90,7 @@ namespace Syromex.FixiOSDevice
 			{
 				if (!UnZipFiles(ipswFilePath, destipswPath+ "\\"))
 					result = RepairResult.UnknownError;
-                System.Threading.Thread.Sleep(ProgressMax * 1);
+                System.Threading.Thread.Sleep(1000);
                 Trace.WriteLine("User Official firmware package.");
             }
 			else
@@ -139,7 +139,7 @@ namespace Syromex.FixiOSDevice
 					System.Threading.Thread.Sleep(500);
 					if (status == RepairStatus.Running)
 					{
-						System.Threading.Thread.Sleep(ProgressMax * 1);
+						System.Threading.Thread.Sleep(1000);
 						deviceBackupTime+=500;
 						OnProgress(CalculateBackupProgress(deviceBackupTime));
 						continue;
