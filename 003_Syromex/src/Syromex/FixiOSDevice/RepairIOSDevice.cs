@@ -13,7 +13,7 @@ namespace Syromex.FixiOSDevice
 
 		private RepairHandle asyncRepair;
 
-		private long deviceBackupTime = -1;
+		private long elapsedTime = -1;
 		private volatile RepairStatus status;
 		private string ipswFilePath = string.Empty;
 		private string destipswPath = string.Empty;
@@ -31,7 +31,7 @@ namespace Syromex.FixiOSDevice
 		{
 			this.keepdata = keepdata;
 			ipswFilePath = ipswpath;
-			deviceBackupTime = -1;
+			elapsedTime = -1;
 			asyncRepair = new RepairHandle(Repair);
 			return asyncRepair.BeginInvoke(callback, state);
 		}
@@ -140,8 +140,8 @@ namespace Syromex.FixiOSDevice
 					if (status == RepairStatus.Running)
 					{
 						System.Threading.Thread.Sleep(1000);
-						deviceBackupTime+=500;
-						OnProgress(CalculateBackupProgress(deviceBackupTime));
+						elapsedTime+=500;
+						OnProgress(CalculateProgress(elapsedTime));
 						continue;
 					}
 					else if (status == RepairStatus.Cancel)
@@ -177,7 +177,7 @@ namespace Syromex.FixiOSDevice
 			FileStream streamWriter = null;
 			try
 			{
-                if (deviceBackupTime == -1) deviceBackupTime = 0;
+                if (elapsedTime == -1) elapsedTime = 0;
 				if (!Directory.Exists(dir))
 				{
 					Directory.CreateDirectory(dir);
@@ -191,8 +191,8 @@ namespace Syromex.FixiOSDevice
 				WUL.Zip.ZipEntry theEntry;
 				while ((theEntry = s.GetNextEntry()) != null)
 				{
-                    deviceBackupTime += 500;
-                    OnProgress(CalculateBackupProgress(deviceBackupTime));
+                    elapsedTime += 500;
+                    OnProgress(CalculateProgress(elapsedTime));
 
 					string entryFullPath = Path.GetFullPath(dir + theEntry.Name);
 					if (!entryFullPath.StartsWith(baseFullPath, StringComparison.OrdinalIgnoreCase))
@@ -261,7 +261,7 @@ namespace Syromex.FixiOSDevice
         /// <summary>
         /// 根据时间，得到进度值
         /// </summary>
-        /// <param name="backupTime">一个长整型 时间（毫秒）</param>
+        /// <param name="elapsed">一个长整型 时间（毫秒）</param>
         /// <returns>
         /// 0--10%,30秒
         /// 10--30%,60秒
@@ -271,16 +271,16 @@ namespace Syromex.FixiOSDevice
         /// 80--90%,7200秒(2小时)
         /// 90--99%,一个小时以上
         /// </returns>
-        private int CalculateBackupProgress(long backupTime)
+        private int CalculateProgress(long elapsed)
         {
             int[] num = new int[] { 0, 60 * 500, 60 * 2 * 500, 60 * 10 * 500, 60 * 18 * 500, 60 * 30 * 500, 60 * 240 * 500 };
             double[] percent = new double[] { 0.1, 0.3, 0.5, 0.7, 0.8, 0.9, 0.99 };
             double p = 0.99;
             for (int i = 1; i < 7; i++)
             {
-                if (backupTime <= num[i])
+                if (elapsed <= num[i])
                 {
-                    p = ((double)(backupTime - num[i - 1]) / (num[i] - num[i - 1] + 0.0)) * (percent[i] - percent[i - 1]) + percent[i - 1];
+                    p = ((double)(elapsed - num[i - 1]) / (num[i] - num[i - 1] + 0.0)) * (percent[i] - percent[i - 1]) + percent[i - 1];
                     break;
                 }
             }
@@ -312,15 +312,15 @@ namespace Syromex.FixiOSDevice
 				startinfo.WindowStyle = ProcessWindowStyle.Hidden;
 				System.Diagnostics.Process exe = System.Diagnostics.Process.Start(startinfo);
 				System.Threading.Tasks.Task<string> output = exe.StandardOutput.ReadToEndAsync();
-                if (deviceBackupTime == -1)
-                    deviceBackupTime = 0;
+                if (elapsedTime == -1)
+                    elapsedTime = 0;
                 while (!exe.HasExited)
                 {
                     Thread.Sleep(500);
                     if (status == RepairStatus.Running)
                     {
-                        deviceBackupTime+=500;
-                        OnProgress(CalculateBackupProgress(deviceBackupTime));
+                        elapsedTime+=500;
+                        OnProgress(CalculateProgress(elapsedTime));
                         continue;
                     }
                     else if (status == RepairStatus.Cancel)
@@ -363,8 +363,8 @@ namespace Syromex.FixiOSDevice
 				startinfo.WindowStyle = ProcessWindowStyle.Hidden;
 				startinfo.RedirectStandardOutput = true;
 				procRepair = System.Diagnostics.Process.Start(startinfo);
-                if(deviceBackupTime == -1)
-                    deviceBackupTime = 0;
+                if(elapsedTime == -1)
+                    elapsedTime = 0;
 				procRepair.OutputDataReceived += new DataReceivedEventHandler(process_OutputDataReceived);
 				procRepair.BeginOutputReadLine();
 			}
