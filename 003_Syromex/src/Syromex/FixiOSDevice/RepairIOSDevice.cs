@@ -284,7 +284,7 @@ namespace Syromex.FixiOSDevice
                     break;
                 }
             }
-            return (int)(p * 1000);
+            return (int)(p * ProgressMax);
         }
 		private void OnProgress(int position)
 		{
