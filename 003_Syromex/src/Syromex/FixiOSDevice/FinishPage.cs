@@ -151,8 +151,6 @@ namespace Syromex.FixiOSDevice
         {
             if (!hasEnter)
                 return;
-            IDevicePageNavigate pageNav = (IDevicePageNavigate)FixiOSDeviceServiceProvider.Instance.
-                    GetService(typeof(IDevicePageNavigate));
             // Only a mux connection with a pending repair ID is recorded, and clearing the ID
             // stops a later reconnect from recording it again.
             if (e.ConnectionAction == DeviceConnectAction.MuxConnection && !string.IsNullOrEmpty(Global.RepairDeviceID))
