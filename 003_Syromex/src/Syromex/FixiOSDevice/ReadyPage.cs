@@ -57,18 +57,18 @@ namespace Syromex.FixiOSDevice
         void IPage.OnPageEnter(object prevPage, object param)
         {
             DCSystemBehavior.DataCollectItem(DCSystemBehavior.SystemBehavior.FixiOS_ReadyPage, null);
-            RepairDeviceInfo repairDeviceInfo1 = (RepairDeviceInfo)param;
+            RepairDeviceInfo deviceInfo = (RepairDeviceInfo)param;
             this.repairDeviceInfo = new RepairDeviceInfo();
-            this.repairDeviceInfo.DeviceName = repairDeviceInfo1.DeviceName;
-            this.repairDeviceInfo.ECID = repairDeviceInfo1.ECID;
-            this.repairDeviceInfo.FirmwarePath = repairDeviceInfo1.FirmwarePath;
-            this.repairDeviceInfo.IOSVersion = repairDeviceInfo1.IOSVersion;
-            this.repairDeviceInfo.KeepData = repairDeviceInfo1.KeepData;
-            this.repairDeviceInfo.Param = repairDeviceInfo1.Param;
-            this.repairDeviceInfo.ProductType = repairDeviceInfo1.ProductType;
-            this.repairDeviceInfo.SHACode = repairDeviceInfo1.SHACode;
-            this.repairDeviceInfo.UniqueDeviceID = repairDeviceInfo1.UniqueDeviceID;
-            this.repairDeviceInfo.URL = repairDeviceInfo1.URL;
+            this.repairDeviceInfo.DeviceName = deviceInfo.DeviceName;
+            this.repairDeviceInfo.ECID = deviceInfo.ECID;
+            this.repairDeviceInfo.FirmwarePath = deviceInfo.FirmwarePath;
+            this.repairDeviceInfo.IOSVersion = deviceInfo.IOSVersion;
+            this.repairDeviceInfo.KeepData = deviceInfo.KeepData;
+            this.repairDeviceInfo.Param = deviceInfo.Param;
+            this.repairDeviceInfo.ProductType = deviceInfo.ProductType;
+            this.repairDeviceInfo.SHACode = deviceInfo.SHACode;
+            this.repairDeviceInfo.UniqueDeviceID = deviceInfo.UniqueDeviceID;
+            this.repairDeviceInfo.URL = deviceInfo.URL;
 
             this.lblNameValue.Text = this.repairDeviceInfo.DeviceName;
             this.lblSerialValue.Text = this.repairDeviceInfo.IOSVersion;
