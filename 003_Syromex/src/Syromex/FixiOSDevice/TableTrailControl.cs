@@ -220,11 +220,11 @@ namespace Syromex.FixiOSDevice {
                 this.lblHintDesc.Text = value;
             }
         }
-        public void AddItem(string content, bool limited, bool limited2) {
+        public void AddItem(string content, bool trial, bool registered) {
             this.list.BeginUpdate();
 
-            TrailFileItem _item = new TrailFileItem(content, limited, limited2);
-            this.list.Items.Add(_item);
+            TrailFileItem item = new TrailFileItem(content, trial, registered);
+            this.list.Items.Add(item);
 
             this.list.EndUpdate();
             this.Height += 32;
