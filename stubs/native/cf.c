@@ -1,7 +1,7 @@
 /*
  * Stand-in for CoreFoundation.dll (libCoreFoundation.so, loaded by Mono for "CoreFoundation.dll").
  * Real property-list work over Debian's libplist: CF objects wrap libplist values (layout in cf.h).
- * Implements the calls of CFLibrary and 002's __CFStringMakeConstantString. CFIndex is 64-bit.
+ * Implements the calls of CFLibrary and AppleMobileDeviceAPI's __CFStringMakeConstantString. CFIndex is 64-bit.
  */
 #include <stdlib.h>
 #include <string.h>
@@ -69,7 +69,7 @@ CFIndex CFGetTypeID(const void *ref)
   return ((const cfobj *)ref)->type;
 }
 
-/* 002 hands the UTF-8 bytes of the string */
+/* AppleMobileDeviceAPI hands the UTF-8 bytes of the string */
 const void *__CFStringMakeConstantString(const char *cstr)
 {
   return cf_wrap(plist_new_string(cstr));

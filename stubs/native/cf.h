@@ -1,7 +1,7 @@
 /*
  * Stand-in for CoreFoundation.dll: the object layout shared by libCoreFoundation.so and
  * libWSiOSDevice.so. Every CF object holds one libplist value; a CFString also keeps its UTF-8
- * text at byte offset 9, where 002's CFStringRefToString reads it.
+ * text at byte offset 9, where AppleMobileDeviceAPI's CFStringRefToString reads it.
  */
 #ifndef CF_STANDIN_H
 #define CF_STANDIN_H
